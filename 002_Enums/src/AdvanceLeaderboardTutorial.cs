@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AdvanceLeaderboardTutorial : MonoBehaviour {
+	
+	public void AdvanceTutorial()
+	{
+		EventManager.OnAdvanceLeaderboardTutorial.Invoke();
+	}
+}

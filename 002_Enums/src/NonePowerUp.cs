@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class NonePowerUp : PowerUp {
+    public override void OnEquip() {
+        _player.ResetCoreGameplay(Enums.CoreGameplay.FirstTrial);
+		Destroy(gameObject);
+    }
+}
