@@ -49,7 +49,7 @@ public class BusterPowerUp : PowerUp {
 		float timer = 0f;
 		float duration = _components.powerUpAnimator.CurrentClip.frames.Length / _components.powerUpAnimator.CurrentClip.fps; 
 		Debug.Log("Duration is : " + duration);
-		if (_player.Type == PlayerType.LocalPlayer) {
+		if (_player.Type == PlayerType.Local) {
 			_itemsInBuster.Add(obstacle.gameObject);
 			Transform suckedUp = obstacle.transform;
 			suckedUp.parent = transform;

@@ -410,7 +410,7 @@ public class DeadlyObstacle : MonoBehaviour
 			{
 				return;
 			}
-			if (component.Type == Player.PlayerType.Local)
+			if (component.Type == PlayerType.Local)
 			{
 				_pointCollider.GetComponent<Collider2D>().enabled = false;
 			}
@@ -456,7 +456,7 @@ public class DeadlyObstacle : MonoBehaviour
 		return gameObject;
 	}
 
-	public void KillObstacle(Player player, bool chopHeadOff)
+	public void KillObstacle(Player player, bool chopHeadOff = true)
 	{
 		GetComponent<Collider2D>().enabled = false;
 		_pointCollider.GetComponent<Collider2D>().enabled = false;

@@ -26,4 +26,8 @@ public enum DeathType
 	KillObstacleInBack,
 	KillFall,
 	Missile,
+	DoNothing,
+	KillFloorSoft,
+	KillFloorNormal,
+	KillFloorFromJumpCenter,
 }

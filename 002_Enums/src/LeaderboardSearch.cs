@@ -1,7 +1,7 @@
 using System.Text.RegularExpressions;
 using UnityEngine;
 using LitJson;
-using ObmeLorParse;
+using SkyVuParse;
 using System.Collections.Generic;
 
 public class LeaderboardSearch : MonoBehaviour

@@ -21,7 +21,7 @@ public class MaxyPowerUp : PowerUp {
 	
 	public override void OnHitObstacle(DeadlyObstacle obstacle) {
 		if (_godModesRunning > 0) {
-			if (_player.Type == PlayerType.LocalPlayer) {
+			if (_player.Type == PlayerType.Local) {
 				obstacle.KillObstacle(_player);
 			}
 		}
@@ -45,7 +45,7 @@ public class MaxyPowerUp : PowerUp {
 	private IEnumerator OnUsedRoutine() {
 		_components.powerUpSprite.color = Color.white;
 
-		if (_player.Type == PlayerType.LocalPlayer)
+		if (_player.Type == PlayerType.Local)
 			SoundManager.Instance.Play(_explodeSound);
 
 		yield return StartCoroutine(PlayExplosion());
@@ -163,7 +163,7 @@ public class MaxyPowerUp : PowerUp {
 		if (!_onGraceperiod) {
 			StartCoroutine(ShowHitEffects(true));
 		}
-		if (_player.Type == PlayerType.LocalPlayer) {
+		if (_player.Type == PlayerType.Local) {
 			obstacle.KillObstacle(_player);
 		}
 		if (_godModesRunning == 1) {

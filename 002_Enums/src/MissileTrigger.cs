@@ -12,7 +12,7 @@ public class MissileTrigger : MonoBehaviour
 
 	private void OnTriggerEnter2D(Collider2D other)
 	{
-		if (other.gameObject.tag == "Player" && other.GetComponent<Player>().Type == Player.PlayerType.Local && !_triggered)
+		if (other.gameObject.tag == "Player" && other.GetComponent<Player>().Type == PlayerType.Local && !_triggered)
 		{
 			_triggered = true;
 			_rigidBody.AddForce(_force);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class NonePowerUp : PowerUp {
     public override void OnEquip() {
-        _player.ResetCoreGameplay(Enums.CoreGameplay.FirstTrial);
+        _player.ResetCoreGameplay(Enums.CoreGameplay.All);
 		Destroy(gameObject);
     }
 }

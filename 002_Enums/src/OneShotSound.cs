@@ -4,7 +4,6 @@
  */
 using System.Collections;
 using UnityEngine;
-using UnityEngine.UI;
 
 [RequireComponent(typeof(AudioSource))]
 public class OneShotSound : MonoBehaviour {

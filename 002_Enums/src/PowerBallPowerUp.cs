@@ -8,7 +8,7 @@ public class PowerBallPowerUp : PowerUp {
 	
 	public override void OnHitObstacle(DeadlyObstacle obstacle) {
         if (_godModesRunning > 0) {
-            if (_player.Type == PlayerType.LocalPlayer) {
+            if (_player.Type == PlayerType.Local) {
                 obstacle.KillObstacle(_player);
             }
         }

@@ -23,7 +23,7 @@ public class PowerUpSetup {
 	public void Init(Player player, Transform powerUp, Transform goat, ref GameObject currentPowerUp, tk2dSpriteAnimation animationLibrary) {
 		powerUp.GetComponent<Renderer>().enabled = !(Type == Enums.PowerUpType.None);
 
-		if(Interface.Instance.CurrentGameState == Enums.GameState.Death || Interface.Instance.CurrentGameState == Enums.GameState.ShoppingTutorial) { // don't destroy if our movement restarts due to continue
+		if(Interface.Instance.CurrentGameState == Enums.GameState.Dead || Interface.Instance.CurrentGameState == Enums.GameState.ShoppingTutorial) { // don't destroy if our movement restarts due to continue
 			if(currentPowerUp != null) {
 				Object.Destroy(currentPowerUp);
 			}
@@ -45,7 +45,7 @@ public class PowerUpSetup {
 		}
 
 		// handle goat animation (should only need to do the idle animation)
-		if(GoatIdleAnimation != null && player.CurrentPlayerState == Player.PlayerState.Normal) {
+		if(GoatIdleAnimation != null && player.CurrentPlayerState == Enums.PlayerState.Idle) {
 			tk2dSpriteAnimator goatAnim = goat.GetComponent<tk2dSpriteAnimator>();
 			goatAnim.StopAndResetFrame();
 			goatAnim.Play(GoatIdleAnimation);

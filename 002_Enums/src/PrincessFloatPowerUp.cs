@@ -91,7 +91,7 @@ public class PrincessFloatPowerUp : PowerUp {
 	}
 	
 	private bool KeepFloating(float releasePoint = 0f) {
-		return _player.Type == PlayerType.LocalPlayer ? Input.GetMouseButton(0) : _player.transform.position.x <= releasePoint;
+		return _player.Type == PlayerType.Local ? Input.GetMouseButton(0) : _player.transform.position.x <= releasePoint;
 	}
 	
 	public override void OnHitObstacle(DeadlyObstacle obstacle) {

@@ -15,7 +15,7 @@ public class PunchyPowerUp : PowerUp {
 	public override void OnHitObstacle(DeadlyObstacle obstacle) {
 		_timesUsed++;
 		if (_timesUsed <= 3) {
-			if (_player.Type == PlayerType.LocalPlayer) {
+			if (_player.Type == PlayerType.Local) {
                 StartCoroutine(HitObstacle(obstacle));
             }
 		}
@@ -96,7 +96,7 @@ public class PunchyPowerUp : PowerUp {
 
     private IEnumerator OnUsedRoutine()
     {
-		if (_player.Type == PlayerType.LocalPlayer) {
+		if (_player.Type == PlayerType.Local) {
 			SoundManager.Instance.Play(_explodeSound);
 		}
         _components.powerUpAnimator.Play(_explosionAnimation);

@@ -627,7 +627,7 @@ public class SocialMediaManager : MonoBehaviour {
 		_googleUserID = userID;
 		OtherAppFocus = false;
 		CheckForOfflineAchievements();
-		if(Interface.Instance.LastGameState == GameState.Over) {
+		if(Interface.Instance.LastGameState == Enums.GameState.Dead) {
 			if(Interface.Instance.LastLeaderboardLoaded == "google" ||Interface.Instance.LastLeaderboardLoaded == "none") { 
 				GPGLoadLeaderboardScores(Leaderboard.GPGTopMountainGoats, GPGLeaderboardTimeScope.AllTime, true, true);
 			}
@@ -725,7 +725,7 @@ public class SocialMediaManager : MonoBehaviour {
 		}
 		else {
 			Interface.Instance.LastLeaderboardLoaded = "google";
-			if(Interface.Instance.CurrentGameState == GameState.Over) {
+			if(Interface.Instance.CurrentGameState == Enums.GameState.Dead) {
 				StartCoroutine(GPGPopulateLeaderboard(scores));
 			}
 		}

@@ -336,7 +336,7 @@ public class SoundManager : MonoBehaviour
 	//play the level specific sound when the player passes a spike
 	private void PlayPassSound(PointComboLevel level, DeadlyObstacle obstacle)
 	{
-		if (obstacle.Night == Enums.LevelSkinType.None)
+		if (obstacle.Night == NightType.None)
 		{
 			Play(level.Sound);
 		}

@@ -11,7 +11,7 @@ public class StartCollider : MonoBehaviour {
 
     public void ClickedStartCollider()
     {
-        if (Interface.Instance.CurrentGameState == Enums.GameState.NewGame)
+        if (Interface.Instance.CurrentGameState == Enums.GameState.New)
         {
             int gamesPlayed = Interface.Instance.TotalRuns;
             if (gamesPlayed == 1)

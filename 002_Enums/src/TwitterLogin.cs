@@ -76,7 +76,7 @@ public class TwitterLogin : MonoBehaviour
         {
             FlurryCombo.Instance.LogEvent("Twitter_Login_Cancelled");
 
-            UpsightManager.CustomEvent("Cancelled", "Social_Media", endpoint1: "Twitter", endpoint2: "Login");
+            UpsightManager.CustomEvent("Cancelled", "Social_Media", st2: "Twitter", st3: "Login");
         }
     }
 

@@ -232,7 +232,7 @@ public class UIBuyPopup : UIPopup
                 break;
         }
 
-        UpsightManager.CustomEventWithValue(_unlockable.ID, page, value1: _amount, endpoint1: "Purchase", fireOnceAPISave: true);
+        UpsightManager.CustomEventWithValue(_unlockable.ID, page, value: _amount, st2: "Purchase", sendFlurryEvent: true);
     }
 
     #endregion

@@ -115,7 +115,7 @@ public class UIContinuePopup : MonoBehaviour
         if (Interface.Instance.NetworkReachable)
         {
             _timerRunning = false;
-            while (ObmeLorAdManager.Instance.PlayingAd)
+            while (SkyVuAdManager.Instance.PlayingAd)
             {
                 yield return null;
             }

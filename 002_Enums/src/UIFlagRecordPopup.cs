@@ -84,7 +84,7 @@ public class UIFlagRecordPopup : MonoBehaviour
     {
         if (Interface.Instance.NetworkReachable)
         {
-            while (ObmeLorAdManager.Instance.PlayingAd)
+            while (SkyVuAdManager.Instance.PlayingAd)
             {
                 yield return null;
             }
@@ -106,12 +106,12 @@ public class UIFlagRecordPopup : MonoBehaviour
             {
                 if (FacebookCombo.isSessionValid())
                 {
-                    ObmeLorLoginManager.Instance.FetchUserInfo();
+                    SkyVuLoginManager.Instance.FetchUserInfo();
                     StartCoroutine(WaitForLogin());
                 }
                 else
                 {
-                    ObmeLorLoginManager.Instance.Login();
+                    SkyVuLoginManager.Instance.Login();
                     StartCoroutine(WaitForLogin());
                 }
             }
@@ -141,7 +141,7 @@ public class UIFlagRecordPopup : MonoBehaviour
         {
             FlurryCombo.Instance.LogEvent("Facebook_Login_Cancelled");
 
-            UpsightManager.CustomEvent("Cancelled", "Social_Media", endpoint1: "Facebook", endpoint2: "Login");
+            UpsightManager.CustomEvent("Cancelled", "Social_Media", st2: "Facebook", st3: "Login");
         }            
 	}
 

@@ -54,7 +54,7 @@ public class UIMenuItem : MonoBehaviour
 		
 		_unlockable.MenuItem = this;
 
-		if (_unlockable.Type == Enums.UnlockType.PowerUp)
+		if (_unlockable.Type == Enums.UnlockType.Powerup)
 		{
 			_CircleSprite.SetActive(true);
 			UpdateAmount();
@@ -88,7 +88,7 @@ public class UIMenuItem : MonoBehaviour
 	{
 		if (_unlockable.Unlocked)
 		{
-			if (_unlockable.Type != Enums.UnlockType.PowerUp)
+			if (_unlockable.Type != Enums.UnlockType.Powerup)
 			{
 				_disableCollider.SetActive(false);
 				_buyButton.SetActive(false);
@@ -100,7 +100,7 @@ public class UIMenuItem : MonoBehaviour
 		}
 		else
 		{
-			if (_unlockable.Type != Enums.UnlockType.PowerUp)
+			if (_unlockable.Type != Enums.UnlockType.Powerup)
 			{
 				_disableCollider.SetActive(true);
 				_buyButton.SetActive(true);

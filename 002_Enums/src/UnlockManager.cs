@@ -63,7 +63,7 @@ public class Unlockable
 
 	private void SetID()
 	{
-		if (Type == Enums.UnlockType.PowerUp)
+		if (Type == Enums.UnlockType.Powerup)
 		{
 			_id = Type + "_" + PowerupType;
 		}
@@ -145,7 +145,7 @@ public class UnlockManager : MonoBehaviour
 	{
 		foreach (var unlockable in _unlocks)
 		{
-			if (unlockable.Type == Enums.UnlockType.PowerUp && unlockable.PowerupType == powerupType)
+			if (unlockable.Type == Enums.UnlockType.Powerup && unlockable.PowerupType == powerupType)
 			{
 				if (unlockable.Amount > 0)
 				{

@@ -1,0 +1,136 @@
+/*
+ * The host: stands where the engine would load the boot scene. It registers the scenes, boots, and
+ * then runs the player's commands from standard input, one a line, on the engine's simulated clock.
+ */
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+public static class Program
+{
+	public const string USAGE = "commands: tap | hold S | wait S | click NAME | back | look | quit";
+
+	public static int Main(string[] args)
+	{
+		Start();
+		string line;
+		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			string output = Run(line);
+			if (output.Length > 0)
+			{
+				Console.WriteLine(output);
+			}
+		}
+		Stop();
+		return 0;
+	}
+
+	/// <summary>Registers the scenes and loads the boot scene, then lets the boot run.</summary>
+	public static void Start()
+	{
+		Engine.RegisterScene(GameScene.BOOT, GameScene.BuildBoot);
+		Engine.RegisterScene(GameScene.GAME, GameScene.BuildGame);
+		Engine.LoadScene(GameScene.BOOT);
+		Engine.Run(0.5f);
+	}
+
+	public static void Stop()
+	{
+		Engine.Quit();
+	}
+
+	/// <summary>Runs one command and returns what it prints.</summary>
+	public static string Run(string line)
+	{
+		string[] words = line.Trim().Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+		{
+			return string.Empty;
+		}
+		string argument = words.Length > 1 ? words[1].Trim() : string.Empty;
+		float seconds;
+		switch (words[0])
+		{
+			case "tap":
+				Input.PressMouse();
+				Engine.Step();
+				Input.ReleaseMouse();
+				Engine.Step();
+				return string.Empty;
+			case "hold":
+				if (!float.TryParse(argument, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)) break;
+				Input.PressMouse();
+				Engine.Run(seconds);
+				Input.ReleaseMouse();
+				Engine.Step();
+				return string.Empty;
+			case "wait":
+				if (!float.TryParse(argument, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)) break;
+				Engine.Run(seconds);
+				return string.Empty;
+			case "click":
+				if (argument.Length == 0) break;
+				return Click(argument);
+			case "back":
+				Input.PressKey(KeyCode.Escape);
+				Engine.Step();
+				return string.Empty;
+			case "look":
+				return Look();
+			case "quit":
+				Application.Quit();
+				return string.Empty;
+		}
+		return USAGE;
+	}
+
+	/// <summary>Touches the active UI object of that name, the way its own input code would hear it.</summary>
+	public static string Click(string name)
+	{
+		GameObject target = Engine.AllObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		if (target == null)
+		{
+			return "nothing active is called " + name;
+		}
+		tk2dUIItem item = target.GetComponent<tk2dUIItem>();
+		UIButton button = target.GetComponent<UIButton>();
+		UIToggle toggle = target.GetComponent<UIToggle>();
+		if (item != null) item.SimulateClick();
+		else if (button != null) button.SimulateClick();
+		else if (toggle != null) toggle.SimulateClick();
+		else target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Engine.Step();
+		return string.Empty;
+	}
+
+	/// <summary>The screen as text.</summary>
+	public static string Look()
+	{
+		StringBuilder text = new StringBuilder();
+		Interface ui = Interface.Instance;
+		if (ui != null)
+		{
+			text.AppendLine(string.Format("state: {0}  score: {1}  gems: {2}  high score: {3}", ui.CurrentGameState, ui.Score, ui.GemScore, ui.HighScore));
+		}
+		LocalPlayer goat = LocalPlayer.Instance;
+		if (goat != null)
+		{
+			Vector3 p = goat.transform.position;
+			text.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "goat: x {0:F1} y {1:F1}  {2}{3}  power-up: {4}",
+				p.x, p.y, goat.CurrentPlayerState, goat.Grounded ? " grounded" : "", goat.CurrentPowerUp));
+		}
+		foreach (GameObject go in Engine.AllObjects.Where(g => g.activeInHierarchy))
+		{
+			UIPopup popup = go.GetComponent<UIPopup>();
+			if (popup != null) text.AppendLine("popup: " + go.name);
+			UILabel label = go.GetComponent<UILabel>();
+			if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) text.AppendLine("label " + go.name + ": " + label.text.Replace("\n", " "));
+			if (go.GetComponent<tk2dUIItem>() != null || go.GetComponent<UIButton>() != null || go.GetComponent<UIToggle>() != null)
+				text.AppendLine("button: " + go.name);
+		}
+		return text.ToString().TrimEnd();
+	}
+}
