@@ -283,7 +283,9 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		private static System.Random _random = new System.Random();
+		// Seeded from the clock, as the engine does, unless the setting GAME_SEED fixes the seed.
+		private static System.Random _random = int.TryParse(Environment.GetEnvironmentVariable("GAME_SEED"), out int fixedSeed)
+			? new System.Random(fixedSeed) : new System.Random();
 		public static int seed { set { _random = new System.Random(value); } }
 		public static float value { get { return (float)_random.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (float)_random.NextDouble() * (max - min); }

@@ -1,3 +1,7 @@
+/*
+ * The boot scene's script: loads the saved player data and runs, then the unlocks of the persistent
+ * UnlockManager, and then loads the game scene.
+ */
 using UnityEngine;
 
 public class BootLoader : MonoBehaviour
@@ -7,4 +11,13 @@ public class BootLoader : MonoBehaviour
 	/// version is this one.
 	/// </summary>
 	public const string VERSION_NUMBER = "1.0";
+
+	public const string GAME_SCENE = "Game";
+
+	void Start()
+	{
+		CachedDataManager.Instance.Load();
+		UnlockManager.Instance.LoadAll();
+		Application.LoadLevel(GAME_SCENE);
+	}
 }
