@@ -339,6 +339,8 @@ public class LocalPlayer : Player
 		switch(info.Type)
 		{
 		case DeathType.KillFloor:
+		case DeathType.KillFloorNormal:
+		case DeathType.KillFloorFromJumpCenter:
 		case DeathType.KillCeiling:
 		case DeathType.KillLeft:
 		case DeathType.KillSmackDaySpike:

@@ -34,7 +34,7 @@ public static class Program
 		Engine.RegisterScene(GameScene.BOOT, GameScene.BuildBoot);
 		Engine.RegisterScene(GameScene.GAME, GameScene.BuildGame);
 		Engine.LoadScene(GameScene.BOOT);
-		Engine.Run(0.5f);
+		Engine.Run(1f);
 	}
 
 	public static void Stop()

@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// One start of the game, as `dotnet run` would make it: the game and its stand-ins are loaded
+	/// afresh in their own load context, so nothing static is left from another start. Commands go
+	/// through the host's own Program.Run.
+	/// </summary>
+	public sealed class GameSession : IDisposable
+	{
+		private static readonly string Folder = Path.GetDirectoryName(typeof(GameSession).Assembly.Location);
+		private readonly AssemblyLoadContext _context;
+		private readonly Assembly _game;
+		private readonly Assembly _stubs;
+		public readonly string DataDir;
+
+		public GameSession(string dataDir = null, int seed = 1)
+		{
+			DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-test").FullName;
+			Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+			Environment.SetEnvironmentVariable("GAME_SEED", seed.ToString());
+			_context = new IsolatedContext();
+			_game = _context.LoadFromAssemblyPath(Path.Combine(Folder, "Game.dll"));
+			_stubs = _context.LoadFromAssemblyPath(Path.Combine(Folder, "Stubs.dll"));
+			Program("Start");
+		}
+
+		private object Program(string method, params object[] args)
+		{
+			return _game.GetType("Program").GetMethod(method).Invoke(null, args);
+		}
+
+		/// <summary>Runs the command lines and returns what the last one printed.</summary>
+		public string Run(params string[] lines)
+		{
+			string output = string.Empty;
+			foreach (string line in lines)
+			{
+				output = (string)Program("Run", line);
+			}
+			return output;
+		}
+
+		public string Look() { return Run("look"); }
+
+		public bool Quit { get { return (bool)_stubs.GetType("UnityEngine.Engine").GetField("QuitRequested").GetValue(null); } }
+
+		/// <summary>The active objects of a game class, as the player sees them on the screen.</summary>
+		public IEnumerable<dynamic> Find(string type)
+		{
+			MethodInfo find = _stubs.GetType("UnityEngine.Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) });
+			return ((Array)find.Invoke(null, new object[] { _game.GetType(type) })).Cast<dynamic>();
+		}
+
+		public bool IsActive(string name)
+		{
+			return _stubs.GetType("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { name }) != null;
+		}
+
+		public dynamic Static(string type, string property)
+		{
+			Type t = _game.GetType(type) ?? _stubs.GetType(type);
+			PropertyInfo p = t.GetProperty(property);
+			return p != null ? p.GetValue(null) : t.GetField(property).GetValue(null);
+		}
+
+		public dynamic Interface { get { return Static("Interface", "Instance"); } }
+		public dynamic Goat { get { return Static("LocalPlayer", "Instance"); } }
+		public float GoatX { get { return (float)Goat.transform.position.x; } }
+		public string State { get { return Interface.CurrentGameState.ToString(); } }
+
+		/// <summary>Plays like a player who watches the ground ahead: jumps before spikes and gaps until the goat dies or the time is up.</summary>
+		public void Play(float seconds)
+		{
+			for (float t = 0; t < seconds && !(bool)Goat.IsDead; t += 0.05f)
+			{
+				float x = GoatX;
+				float hazard = Hazards().Where(h => h > x).DefaultIfEmpty(float.MaxValue).Min();
+				Run(hazard - x < 2.6f ? "tap" : "wait 0.05");
+			}
+		}
+
+		// the left edges of spikes, and the right ends of blocks that are not followed by ground as high
+		public IEnumerable<float> Hazards()
+		{
+			foreach (dynamic spike in Find("DeadlyObstacle"))
+			{
+				yield return (float)spike.transform.position.x - 0.4f;
+			}
+			List<dynamic> blocks = Find("PlatformBlocks").OrderBy(b => (float)b.transform.position.x).ToList();
+			for (int i = 0; i + 1 < blocks.Count; i++)
+			{
+				float end = (float)blocks[i].transform.position.x + (float)blocks[i].GetComponent(_stubs.GetType("UnityEngine.BoxCollider2D")).size.x;
+				if ((float)blocks[i + 1].transform.position.x > end + 0.01f || (float)blocks[i + 1].transform.position.y > (float)blocks[i].transform.position.y)
+				{
+					yield return end;
+				}
+			}
+		}
+
+		public void Dispose()
+		{
+			Program("Stop");
+			_context.Unload();
+		}
+
+		private sealed class IsolatedContext : AssemblyLoadContext
+		{
+			public IsolatedContext() : base(isCollectible: true) { }
+
+			protected override Assembly Load(AssemblyName name)
+			{
+				string path = Path.Combine(Folder, name.Name + ".dll");
+				return name.Name != "System.Runtime" && File.Exists(path) && (name.Name == "Game" || name.Name == "Stubs" || name.Name == "LitJson") ? LoadFromAssemblyPath(path) : null;
+			}
+		}
+	}
+}
