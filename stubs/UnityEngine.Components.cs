@@ -146,12 +146,17 @@ namespace UnityEngine
 		internal static void UpdateVisibility()
 		{
 			Camera cam = Camera.main;
-			foreach (GameObject go in Engine.SceneObjects())
+			if (cam == null) return;
+			Bounds view = cam.ViewBounds;
+			List<GameObject> objects = new List<GameObject>(Engine.Objects);
+			foreach (GameObject go in objects)
 			{
-				if (!go.activeInHierarchy) continue;
-				foreach (Renderer r in go._components.OfType<Renderer>().ToArray())
+				if (go._destroyed || !go.activeInHierarchy) continue;
+				for (int i = 0; i < go._components.Count; i++)
 				{
-					bool now = r.enabled && cam != null && cam.ViewBounds.Intersects(r.bounds);
+					Renderer r = go._components[i] as Renderer;
+					if (r == null) continue;
+					bool now = r.enabled && view.Intersects(r.bounds);
 					if (now == r._visible) continue;
 					r._visible = now;
 					go.SendMessage(now ? "OnBecameVisible" : "OnBecameInvisible", null, SendMessageOptions.DontRequireReceiver);
@@ -177,12 +182,14 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (GameObject go in Engine.SceneObjects())
-					if (go.tag == "MainCamera" && go.activeInHierarchy)
-					{
-						Camera c = go.GetComponent<Camera>();
-						if (c != null && c.enabled) return c;
-					}
+				List<GameObject> objects = Engine.Objects;
+				for (int i = 0; i < objects.Count; i++)
+				{
+					GameObject go = objects[i];
+					if (go.tag != "MainCamera" || !go.activeInHierarchy) continue;
+					Camera c = go.GetComponent<Camera>();
+					if (c != null && c.enabled) return c;
+				}
 				return null;
 			}
 		}

@@ -21,7 +21,7 @@ namespace UnityEngine
 		private static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
 		private static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
 		private static readonly List<string> _sceneOrder = new List<string>();
-		private static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
+		private static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
 		private static string _pendingScene;
 		private static float _fixedAccumulator;
 		private static bool _loading;
@@ -32,6 +32,7 @@ namespace UnityEngine
 		private class InvokeEntry { public MonoBehaviour owner; public string method; public float time; public float repeat; }
 
 		internal static IEnumerable<GameObject> SceneObjects() { return _objects.Where(g => !g._destroyed).ToArray(); }
+		internal static List<GameObject> Objects { get { return _objects; } }
 		public static IEnumerable<GameObject> AllObjects { get { return SceneObjects(); } }
 
 		// ---- scenes ----
@@ -144,7 +145,7 @@ namespace UnityEngine
 
 		private static MethodInfo FindMethod(Type type, string name)
 		{
-			string key = type.FullName + ":" + name;
+			(Type, string) key = (type, name);
 			MethodInfo m;
 			if (_methods.TryGetValue(key, out m)) return m;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)

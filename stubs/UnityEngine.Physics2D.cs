@@ -144,10 +144,14 @@ namespace UnityEngine
 		private static List<Collider2D> Colliders()
 		{
 			List<Collider2D> all = new List<Collider2D>();
-			foreach (GameObject go in Engine.SceneObjects())
-				if (go.activeInHierarchy)
-					foreach (Component c in go._components)
-						if (c is Collider2D && ((Collider2D)c).enabled && !c._destroyed) all.Add((Collider2D)c);
+			List<GameObject> objects = Engine.Objects;
+			for (int i = 0; i < objects.Count; i++)
+			{
+				GameObject go = objects[i];
+				if (go._destroyed || !go.activeInHierarchy) continue;
+				foreach (Component c in go._components)
+					if (c is Collider2D && ((Collider2D)c).enabled && !c._destroyed) all.Add((Collider2D)c);
+			}
 			return all;
 		}
 
@@ -174,6 +178,8 @@ namespace UnityEngine
 				rb.transform.position += (Vector3)(rb.velocity * dt);
 			}
 
+			Dictionary<Collider2D, Bounds> boxes = new Dictionary<Collider2D, Bounds>();
+			Func<Collider2D, Bounds> box = c => { Bounds b; if (!boxes.TryGetValue(c, out b)) boxes[c] = b = c.bounds; return b; };
 			HashSet<Pair> touching = new HashSet<Pair>();
 			List<KeyValuePair<Pair, Vector2>> contacts = new List<KeyValuePair<Pair, Vector2>>();
 			for (int i = 0; i < colliders.Count; i++)
@@ -188,7 +194,7 @@ namespace UnityEngine
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && !Dynamic(ra) && !Dynamic(rb)) continue;
 					if (!trigger && !Dynamic(ra)) { Collider2D t = a; a = b; b = t; Rigidbody2D tr = ra; ra = rb; rb = tr; }
-					Bounds ba = a.bounds, bb = b.bounds;
+					Bounds ba = box(a), bb = box(b);
 					float ox = Math.Min(ba.max.x, bb.max.x) - Math.Max(ba.min.x, bb.min.x);
 					float oy = Math.Min(ba.max.y, bb.max.y) - Math.Max(ba.min.y, bb.min.y);
 					if (trigger)
@@ -208,6 +214,8 @@ namespace UnityEngine
 					float share = Dynamic(rb) ? 0.5f : 1f;
 					ra.transform.position += (Vector3)(n * depth * share);
 					if (Dynamic(rb)) rb.transform.position -= (Vector3)(n * depth * share);
+					foreach (Collider2D other in colliders)
+						if (bodies[other] == ra || bodies[other] == rb) boxes.Remove(other);
 					float vn = Vector2.Dot2(ra.velocity, n);
 					if (vn < 0) ra.velocity -= n * vn;
 					if (Dynamic(rb)) { float vb = Vector2.Dot2(rb.velocity, n); if (vb > 0) rb.velocity -= n * vb; }
