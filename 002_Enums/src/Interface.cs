@@ -1077,6 +1077,7 @@ public class Interface : MonoBehaviour
             else if (_numOfRunsWithoutAd >= _FFAAdRunNumber)
             {
                 SkyVuAdManager.Instance.ShowNativeXAd("EndRunFAA");
+                _numOfRunsWithoutAd = 0;
 
                 //wait until they either close the popup or watch the ad
                 var adStartTime = Time.time;

@@ -22,7 +22,7 @@ public class TapjoyAdManager : MonoBehaviour
 	private TJPlacement AfterRunVideoPlacement;
 	private TJPlacement OfferWallVideoPlacement;
 
-	private int playGameCount;
+	private static int playGameCount;
 
 	public GameObject clickStartCollider;
 	public UILabel notifycationUI;

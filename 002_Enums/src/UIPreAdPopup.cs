@@ -24,5 +24,8 @@ public class UIPreAdPopup : MonoBehaviour
 
 	public void StartVideo()
 	{
+		SkyVuAdManager.Instance.ShowNativeXAd("EndRunVideo");
+		Interface.Instance.VideosAdsShownToday++;
+		Interface.Instance.NumOfRunsWithoutVideoAd = 0;
 	}
 }

@@ -123,6 +123,7 @@ public class UpsightManager : MonoBehaviour
 
             Dictionary<string, object> common = new Dictionary<string, object>();
             common.Add(testName, customEvent);
+            Debug.Log("Upsight event: " + testName + " " + DictionaryToString(customEvent));
         }
     }
 
