@@ -88,6 +88,17 @@ public class TapjoyAdManager : MonoBehaviour
 		// Unsubscribe
 		Tapjoy.OnConnectSuccess -= HandleConnectSuccess;
 		Tapjoy.OnConnectFailure -= HandleConnectFailure;
+
+		// Unsubscribe placements
+		TJPlacement.OnRequestSuccess -= HandleAfterRunPlacementRequestSuccess;
+		TJPlacement.OnContentDismiss -= HandleAfterRunContentDismiss;
+		TJPlacement.OnContentReady -= HandleAfterRunPlacementContentReady;
+		TJPlacement.OnVideoComplete -= HandleAfterRunPlacementVideoComplete;
+		TJPlacement.OnVideoError -= HandleAfterRunPlacementVideoError;
+		TJPlacement.OnRequestSuccess -= HandleInAppStorePlacementRequestSuccess;
+		TJPlacement.OnContentReady -= HandleInAppStorePlacementContentReady;
+		TJPlacement.OnVideoComplete -= HandleInAppStorePlacementVideoComplete;
+		TJPlacement.OnContentDismiss -= HandleInAppStorePlacementContentDismiss;
 	}
 
 	//adds the currency gained since the first balance response to the gem score

@@ -143,7 +143,7 @@ namespace Game.Tests
 				StringWriter log = CaptureLog(game);
 				game.Interface.NumOfRunsWithoutVideoAd = 40;
 				DieAndTryAgain(game);
-				Assert.True(game.IsActive("TryAgain") || game.State == "New");
+				Assert.Equal("New", game.State);
 				Assert.Equal(2, (int)game.Interface.VideosAdsShownToday);
 				game.Interface.NumOfRunsWithoutVideoAd = 40;
 				game.Interface.NumOfRunsWithoutAd = 40;
