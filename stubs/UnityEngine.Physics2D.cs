@@ -162,7 +162,8 @@ namespace UnityEngine
 			Dictionary<Rigidbody2D, Bounds> before = new Dictionary<Rigidbody2D, Bounds>();
 			List<Collider2D> colliders = Colliders();
 			Dictionary<Collider2D, Rigidbody2D> bodies = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
-			foreach (Rigidbody2D rb in bodies.Values.Where(Dynamic).Distinct().ToList())
+			// every body moves, also one whose colliders are off
+			foreach (Rigidbody2D rb in Engine.Objects.Where(g => !g._destroyed && g.activeInHierarchy).SelectMany(g => g._components.OfType<Rigidbody2D>()).Where(rb => !rb._destroyed && Dynamic(rb)).ToList())
 			{
 				if (!rb.gameObject.activeInHierarchy) continue;
 				rb.velocity += (gravity * rb.gravityScale + rb._force / rb.mass) * dt;

@@ -125,7 +125,7 @@ public static class Program
 		foreach (GameObject go in Engine.AllObjects.Where(g => g.activeInHierarchy))
 		{
 			UIPopup popup = go.GetComponent<UIPopup>();
-			if (popup != null) text.AppendLine("popup: " + go.name);
+			if (popup != null && !(popup is UIItemsMenu)) text.AppendLine("popup: " + go.name);
 			UILabel label = go.GetComponent<UILabel>();
 			if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) text.AppendLine("label " + go.name + ": " + label.text.Replace("\n", " "));
 			if (go.GetComponent<tk2dUIItem>() != null || go.GetComponent<UIButton>() != null || go.GetComponent<UIToggle>() != null)

@@ -75,21 +75,21 @@ namespace Game.Tests
 		public float GoatX { get { return (float)Goat.transform.position.x; } }
 		public string State { get { return Interface.CurrentGameState.ToString(); } }
 
-		/// <summary>Plays like a player who watches the ground ahead: jumps before spikes and gaps until the goat dies or the time is up.</summary>
-		public void Play(float seconds)
+		/// <summary>Plays like a player who watches the ground ahead: jumps before spikes (unless told not to) and gaps until the goat dies or the time is up.</summary>
+		public void Play(float seconds, bool jumpSpikes = true)
 		{
 			for (float t = 0; t < seconds && !(bool)Goat.IsDead; t += 0.05f)
 			{
 				float x = GoatX;
-				float hazard = Hazards().Where(h => h > x).DefaultIfEmpty(float.MaxValue).Min();
+				float hazard = Hazards(jumpSpikes).Where(h => h > x).DefaultIfEmpty(float.MaxValue).Min();
 				Run(hazard - x < 2.6f ? "tap" : "wait 0.05");
 			}
 		}
 
 		// the left edges of spikes, and the right ends of blocks that are not followed by ground as high
-		public IEnumerable<float> Hazards()
+		public IEnumerable<float> Hazards(bool spikes = true)
 		{
-			foreach (dynamic spike in Find("DeadlyObstacle"))
+			foreach (dynamic spike in spikes ? Find("DeadlyObstacle") : Enumerable.Empty<dynamic>())
 			{
 				yield return (float)spike.transform.position.x - 0.4f;
 			}
