@@ -1,6 +1,6 @@
 /*
  * The boot scene's script: loads the saved player data and runs, then the unlocks of the persistent
- * UnlockManager, and then loads the game scene.
+ * UnlockManager, tells the sound and unlocks the equipped level skin, and then loads the game scene.
  */
 using UnityEngine;
 
@@ -18,6 +18,7 @@ public class BootLoader : MonoBehaviour
 	{
 		CachedDataManager.Instance.Load();
 		UnlockManager.Instance.LoadAll();
+		EventManager.OnLevelSkinChange(UnlockManager.Instance.CurrentLevelSkin);
 		Application.LoadLevel(GAME_SCENE);
 	}
 }

@@ -131,6 +131,12 @@ public static class Program
 			if (go.GetComponent<tk2dUIItem>() != null || go.GetComponent<UIButton>() != null || go.GetComponent<UIToggle>() != null)
 				text.AppendLine("button: " + go.name);
 		}
+		string playing = string.Join(", ", Engine.AllObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<AudioSource>()).Where(a => a.isPlaying && a.loop).Select(a => a.clip.name));
+		text.AppendLine("sound: " + (AudioListener.volume > 0 ? "on" : "off") + "  looping: " + playing + "  played: " + string.Join(", ", AudioSource.Played.Skip(_heard)));
+		_heard = AudioSource.Played.Count;
 		return text.ToString().TrimEnd();
 	}
+
+	// the sounds played before the last look
+	private static int _heard;
 }

@@ -61,7 +61,7 @@ namespace Game.Tests
 		[Fact]
 		public void ARunScoresCatchesFireEndsAndTryAgainStartsANewOneWithTheHighScore()
 		{
-			using (GameSession game = new GameSession())
+			using (GameSession game = new GameSession(seed: 10))
 			{
 				FinishTutorialRun(game);
 				Assert.Equal("New", game.State);
@@ -92,7 +92,7 @@ namespace Game.Tests
 		{
 			string dir;
 			int gems;
-			using (GameSession game = new GameSession(seed: 3))
+			using (GameSession game = new GameSession(seed: 1))
 			{
 				dir = game.DataDir;
 				FinishTutorialRun(game);

@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Level themes, day and night, the run's events, sound and settings, each from a fresh start.</summary>
+	public class ThemesDayNightSoundSettingsTests
+	{
+		// a start whose earlier runs are done, so a click on the start begins a whole run
+		private static GameSession Start(string prefs = "", int seed = 1, string dir = null)
+		{
+			dir = dir ?? Directory.CreateTempSubdirectory("game-test").FullName;
+			File.WriteAllText(Path.Combine(dir, "prefs.json"), "{\"totalRuns\": 1" + prefs + "}");
+			return new GameSession(dir, seed);
+		}
+
+		private static void PlayUntil(GameSession game, Func<bool> done)
+		{
+			for (int i = 0; i < 600 && !done() && !(bool)game.Goat.IsDead; i++)
+			{
+				game.Play(0.1f);
+			}
+			Assert.True(done());
+		}
+
+		// the sounds that the look shows played since the last look
+		private static string[] Played(GameSession game)
+		{
+			return game.Look().Split("played: ").Last().Split(", ");
+		}
+
+		private static IEnumerable<dynamic> Ahead(GameSession game, string type)
+		{
+			float x = game.GoatX;
+			return game.Find(type).Where(o => (float)o.transform.position.x > x + 1f).ToList();
+		}
+
+		[Fact]
+		public void TheEquippedThemeSkinsTheRunsBlocksAndSpikesAndPlaysItsMusic()
+		{
+			using (GameSession game = Start(", \"CurrentLevelSkin\": \"Jungle\""))
+			{
+				game.Run("click StartCollider", "wait 1");
+				Assert.Contains("looping: Music_Jungle", game.Look());
+				Assert.NotEmpty(game.Find("PlatformBlocks"));
+				Assert.All(game.Find("PlatformBlocks"), b => Assert.Equal("Jungle", (string)b.GetComponent("tk2dTiledSprite").Collection.name));
+				Assert.NotEmpty(game.Find("DeadlyObstacle"));
+				foreach (dynamic spike in game.Find("DeadlyObstacle"))
+				{
+					Assert.Equal("Jungle", (string)spike.ObstacleSprite.Collection.name);
+					Assert.Equal("JungleAnimations", (string)spike.Anim.Library.name);
+				}
+			}
+		}
+
+		// a signed-in run played into the night: the first of these seeds whose run outlives the dusk
+		private static GameSession NightRun()
+		{
+			foreach (int seed in new[] { 38, 24, 37 })
+			{
+				GameSession game = Start(seed: seed);
+				((object)game.Goat).GetType().BaseType.BaseType.Assembly.GetType("PlayGameServices").GetMethod("authenticate").Invoke(null, null);
+				game.Run("click StartCollider");
+				dynamic day = game.Static("DayTimeTracker", "Instance");
+				while ((float)day.NormalizedTimeOfDay < 0.46f && !(bool)game.Goat.IsDead)
+				{
+					game.Play(0.5f);
+				}
+				if (!(bool)game.Goat.IsDead)
+				{
+					return game;
+				}
+				game.Dispose();
+			}
+			throw new InvalidOperationException("no run lasted into the night");
+		}
+
+		[Fact]
+		public void AtNightNewSpikesComeAsNightObstaclesUnderTheMoonAndTheNightAchievementUnlocks()
+		{
+			using (GameSession game = NightRun())
+			{
+				Assert.True((bool)game.Static("DayTimeTracker", "Instance").MoonIsOut());
+				Dictionary<string, dynamic> bodies = game.Find("HeavenlyBody").ToDictionary(b => (string)b.name);
+				Assert.Equal(-1000f, (float)bodies["Sun"].transform.position.z);
+				Assert.Equal(90f, (float)bodies["Moon"].transform.localPosition.z);
+				dynamic sky = game.Find("DayNightCycleSprite").Single(t => t.name == "Sky").GetComponent("tk2dSprite");
+				Assert.True((float)sky.color.b < 0.5f);
+				Assert.All(Ahead(game, "PlatformBlocks"), b => Assert.Equal("Night/Ground", (string)b.GetComponent("tk2dTiledSprite").CurrentSprite.name));
+
+				// a lone spike stands as one, a pair as the two halves of one
+				List<dynamic> spikes = Ahead(game, "DeadlyObstacle").OrderBy(o => (float)o.transform.position.x).ToList();
+				Assert.NotEmpty(spikes);
+				for (int i = 0; i < spikes.Count; i++)
+				{
+					float x = (float)spikes[i].transform.position.x;
+					bool left = i > 0 && x - (float)spikes[i - 1].transform.position.x < 1.1f;
+					bool right = i + 1 < spikes.Count && (float)spikes[i + 1].transform.position.x - x < 1.1f;
+					Assert.Equal(right ? "DoubleLeft" : left ? "DoubleRight" : "Single", spikes[i].Night.ToString());
+					Assert.Equal(!right, (bool)spikes[i].GetComponent("MeshRenderer").enabled);
+				}
+
+				dynamic passed = spikes[0].Night.ToString() == "DoubleLeft" ? spikes[1] : spikes[0];
+				PlayUntil(game, () => (bool)passed.PAward.IsSpent);
+				Assert.EndsWith("/Pass", (string)passed.Anim.CurrentClip.name);
+				Assert.Contains("ZombiePass_Frozen", Played(game));
+
+				Dictionary<string, bool> unlocked = ((IEnumerable<dynamic>)game.Static("SocialMediaManager", "Instance").GetAllAchievementMetadata()).ToDictionary(a => (string)a.achievementId, a => (bool)a.isUnlocked);
+				Assert.True(unlocked.ContainsKey("CgkIv_nvptUFEAIQFg"));
+				Assert.False(unlocked.ContainsKey("CgkIv_nvptUFEAIQFw"));
+			}
+		}
+
+		[Fact]
+		public void ARunPastTheHighScoreDrawsItsLineCatchesFireAt20AndBackdropsPassTheCamera()
+		{
+			using (GameSession game = Start(", \"Highscore\": 5", seed: 38))
+			{
+				game.Run("click StartCollider");
+				PlayUntil(game, () => game.Interface.Score >= 5);
+				Assert.Empty(game.Find("HighScoreLine"));
+				PlayUntil(game, () => game.Interface.Score >= 6);
+				dynamic line = game.Find("HighScoreLine").Single();
+				Assert.Equal((float)game.Static("PointAwarder", "CurrentPosition").x, (float)line.transform.position.x);
+				Assert.Contains(game.Find("DeadlyObstacle"), s => (float)s.transform.position.x == (float)line.transform.position.x && (bool)s.PAward.IsSpent);
+
+				PlayUntil(game, () => game.Interface.Score >= 19);
+				Assert.Empty(game.Find("ScoreThresholdFlames"));
+				Played(game);
+				PlayUntil(game, () => game.Interface.Score >= 20);
+				Assert.Single(game.Find("ScoreThresholdFlames"));
+				Assert.Contains("OnFire_Classic", Played(game));
+
+				dynamic backdrop = game.Find("ParallaxBackgroundEvent").First();
+				Func<float> offset = () => (float)backdrop.transform.position.x - (float)game.Static("CameraRunnerScript", "Instance").transform.position.x;
+				float before = offset();
+				game.Play(1f);
+				Assert.True(offset() < before - 0.5f);
+			}
+		}
+
+		[Fact]
+		public void AFirstRunSetsNoHighScoreLine()
+		{
+			using (GameSession game = Start(seed: 38))
+			{
+				game.Run("click StartCollider");
+				PlayUntil(game, () => game.Interface.Score >= 3);
+				Assert.Empty(game.Find("HighScoreLine"));
+			}
+		}
+
+		[Fact]
+		public void ExplosionBayTakesTheFirstSpikeAway()
+		{
+			using (GameSession game = Start(", \"CurrentLevelSkin\": \"ExplosionBay\""))
+			{
+				game.Run("click StartCollider", "wait 2");
+				Assert.True(game.GoatX > 20f);
+				Assert.Equal("Running", game.Goat.CurrentPlayerState.ToString());
+			}
+		}
+	}
+}
