@@ -10,9 +10,9 @@ namespace Game.Tests
 	public class ThemesDayNightSoundSettingsTests
 	{
 		// a start whose earlier runs are done, so a click on the start begins a whole run
-		private static GameSession Start(string prefs = "", int seed = 1, string dir = null)
+		private static GameSession Start(string prefs = "", int seed = 1)
 		{
-			dir = dir ?? Directory.CreateTempSubdirectory("game-test").FullName;
+			string dir = Directory.CreateTempSubdirectory("game-test").FullName;
 			File.WriteAllText(Path.Combine(dir, "prefs.json"), "{\"totalRuns\": 1" + prefs + "}");
 			return new GameSession(dir, seed);
 		}
@@ -108,6 +108,13 @@ namespace Game.Tests
 				Assert.EndsWith("/Pass", (string)passed.Anim.CurrentClip.name);
 				Assert.Contains("ZombiePass_Frozen", Played(game));
 
+				// walking into a night obstacle is a zombie's death
+				float next = Ahead(game, "DeadlyObstacle").Min(o => (float)o.transform.position.x);
+				PlayUntil(game, () => game.GoatX > next - 3f);
+				game.Run("wait 3");
+				Assert.True((bool)game.Goat.IsDead);
+				Assert.Contains("Zombie_Frozen", Played(game));
+
 				Dictionary<string, bool> unlocked = ((IEnumerable<dynamic>)game.Static("SocialMediaManager", "Instance").GetAllAchievementMetadata()).ToDictionary(a => (string)a.achievementId, a => (bool)a.isUnlocked);
 				Assert.True(unlocked.ContainsKey("CgkIv_nvptUFEAIQFg"));
 				Assert.False(unlocked.ContainsKey("CgkIv_nvptUFEAIQFw"));
@@ -150,6 +157,77 @@ namespace Game.Tests
 				game.Run("click StartCollider");
 				PlayUntil(game, () => game.Interface.Score >= 3);
 				Assert.Empty(game.Find("HighScoreLine"));
+			}
+		}
+
+		[Fact]
+		public void TheThemesMusicPlaysInARunAndStopsAtDeathAndTheSkinsSoundsPlay()
+		{
+			using (GameSession game = Start())
+			{
+				game.Run("click StartCollider", "wait 0.5");
+				Assert.Contains("looping: Music_Frozen", game.Look());
+				while (16.5f - game.GoatX > 2f)
+				{
+					game.Run("wait 0.01");
+				}
+				game.Run("tap");
+				// a late jump rises through the next spike: a close call
+				float spike = game.Find("DeadlyObstacle").Select(s => (float)s.transform.position.x).Where(x => x > 30f).Min();
+				while (spike - game.GoatX > 1.4f)
+				{
+					game.Run("wait 0.01");
+				}
+				game.Run("tap", "wait 0.3");
+				string[] played = Played(game);
+				Assert.Contains("CloseCall_Classic", played);
+				Assert.Contains("Point1", played);
+
+				game.Play(120);
+				game.Run("wait 1");
+				string look = game.Look();
+				Assert.Contains("looping:   played:", look);
+				Assert.Contains(look.Split("played: ").Last().Split(", "), s => s == "Spike_Frozen" || s == "Fall_Frozen" || s == "Wall_Frozen");
+				game.Run("wait 2", "click TryAgain", "wait 2", "click StartCollider", "wait 0.5");
+				Assert.Contains("looping: Music_Frozen", game.Look());
+			}
+		}
+
+		[Fact]
+		public void TheSettingsSlideOutAndTheirMusicAndVibrateTogglesAreKeptAfterARestart()
+		{
+			string dir;
+			using (GameSession game = Start())
+			{
+				dir = game.DataDir;
+				dynamic music = game.Find("MusicToggle").Single();
+				game.Run("click SettingsButton", "wait 1.5");
+				Assert.True((bool)music.GetComponent("MeshRenderer").enabled);
+				Assert.Equal(0f, (float)music.transform.parent.localPosition.x);
+				game.Run("click SettingsButton", "wait 1.5");
+				Assert.False((bool)music.GetComponent("MeshRenderer").enabled);
+				Assert.Equal(-1f, (float)music.transform.parent.localPosition.x);
+
+				game.Run("click MusicToggle", "click VibrateToggle");
+				Assert.Contains("sound: off", game.Look());
+				game.Run("click StartCollider", "wait 0.5");
+				game.Play(60);
+				Assert.True((bool)game.Goat.IsDead);
+				Assert.Equal(0, (int)game.Static("UnityEngine.Handheld", "VibrateCount"));
+			}
+			using (GameSession game = new GameSession(dir))
+			{
+				Assert.False((bool)game.Static("SoundManager", "Instance").MusicEnabled);
+				Assert.False((bool)game.Interface.VibrateOn);
+				game.Run("click StartCollider", "wait 0.5");
+				Assert.Contains("sound: off  looping:   played:", game.Look());
+			}
+			using (GameSession game = new GameSession(dir))
+			{
+				game.Run("click MusicToggle", "click VibrateToggle", "click StartCollider", "wait 0.5");
+				Assert.Contains("sound: on  looping: Music_Frozen", game.Look());
+				game.Play(60);
+				Assert.Equal(1, (int)game.Static("UnityEngine.Handheld", "VibrateCount"));
 			}
 		}
 
