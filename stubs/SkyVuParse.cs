@@ -1,7 +1,8 @@
 // Stand-in for the game's server library (namespace SkyVuParse), written from the game's calls:
 // a plain in-process server that keeps the player data records and the submitted runs in one JSON
 // file in Application.persistentDataPath. Sync stores what was sent and answers with the stored
-// top runs and the placings of the runs just sent; the searches filter the stored runs.
+// top runs and the placings of the runs just sent; the searches filter the stored runs. Answers
+// come a moment later, on a later frame, as they would over the network.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,7 +62,7 @@ namespace SkyVuParse
 			ParseUser user = ParseUser.CurrentUser;
 			if (user == null)
 			{
-				if (failure != null) failure("No user is logged in.");
+				if (failure != null) ServerConnection.Answer(() => failure("No user is logged in."));
 				return;
 			}
 
@@ -102,7 +103,9 @@ namespace SkyVuParse
 					placings.Add(index + 1);
 			}
 
-			if (success != null) success(record.ToPlayerData(), Leaderboard(top), placings);
+			PlayerData answer = record.ToPlayerData();
+			List<LeaderboardAndChallengeData> leaderboard = Leaderboard(top);
+			if (success != null) ServerConnection.Answer(() => success(answer, leaderboard, placings));
 		}
 
 		/// Answers with the signed-in player's stored data and the top runs, changing nothing sent.
@@ -111,7 +114,7 @@ namespace SkyVuParse
 			ParseUser user = ParseUser.CurrentUser;
 			if (user == null)
 			{
-				if (failure != null) failure("No user is logged in.");
+				if (failure != null) ServerConnection.Answer(() => failure("No user is logged in."));
 				return;
 			}
 
@@ -120,7 +123,9 @@ namespace SkyVuParse
 			store.Save();
 
 			List<ServerStore.RunRecord> top = store.Ranked().Take(TOP_COUNT).ToList();
-			if (success != null) success(record.ToPlayerData(), Leaderboard(top));
+			PlayerData answer = record.ToPlayerData();
+			List<LeaderboardAndChallengeData> leaderboard = Leaderboard(top);
+			if (success != null) ServerConnection.Answer(() => success(answer, leaderboard));
 		}
 
 		private static List<LeaderboardAndChallengeData> Leaderboard(List<ServerStore.RunRecord> runs)
@@ -138,13 +143,13 @@ namespace SkyVuParse
 		{
 			if (string.IsNullOrEmpty(name))
 			{
-				if (failure != null) failure("No name to search for.");
+				if (failure != null) ServerConnection.Answer(() => failure("No name to search for."));
 				return;
 			}
 			List<Challenge> results = ServerStore.Load().Ranked()
 				.Where(r => r.OwnerName != null && r.OwnerName.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0)
 				.Take(MAX_RESULTS).Select(r => r.ToChallenge()).ToList();
-			if (success != null) success(results);
+			if (success != null) ServerConnection.Answer(() => success(results));
 		}
 
 		/// The stored runs with exactly this score, oldest first.
@@ -153,7 +158,37 @@ namespace SkyVuParse
 			List<Challenge> results = ServerStore.Load().Ranked()
 				.Where(r => r.Score == score)
 				.Take(MAX_RESULTS).Select(r => r.ToChallenge()).ToList();
-			if (success != null) success(results);
+			if (success != null) ServerConnection.Answer(() => success(results));
+		}
+	}
+
+	/// Runs each answer LATENCY seconds of game time after its request, from an object that lives
+	/// through scene loads.
+	internal sealed class ServerConnection : MonoBehaviour
+	{
+		private const float LATENCY = 0.2f;
+
+		private static ServerConnection _instance;
+		private readonly List<KeyValuePair<float, Action>> _answers = new List<KeyValuePair<float, Action>>();
+
+		internal static void Answer(Action answer)
+		{
+			if (_instance == null)
+			{
+				GameObject go = new GameObject("ServerConnection");
+				DontDestroyOnLoad(go);
+				_instance = go.AddComponent<ServerConnection>();
+			}
+			_instance._answers.Add(new KeyValuePair<float, Action>(Time.time + LATENCY, answer));
+		}
+
+		private void Update()
+		{
+			foreach (KeyValuePair<float, Action> answer in _answers.Where(a => a.Key <= Time.time).ToList())
+			{
+				_answers.Remove(answer);
+				answer.Value();
+			}
 		}
 	}
 

@@ -10,7 +10,7 @@ using UnityEngine;
 
 public static class Program
 {
-	public const string USAGE = "commands: tap | hold S | wait S | click NAME | back | look | quit";
+	public const string USAGE = "commands: tap | hold S | wait S | click NAME | type TEXT | back | look | quit";
 
 	public static int Main(string[] args)
 	{
@@ -74,6 +74,8 @@ public static class Program
 			case "click":
 				if (argument.Length == 0) break;
 				return Click(argument);
+			case "type":
+				return TypeText(argument);
 			case "back":
 				Input.PressKey(KeyCode.Escape);
 				Engine.Step();
@@ -106,6 +108,20 @@ public static class Program
 		return string.Empty;
 	}
 
+	/// <summary>Types the text into the active text box that takes input, as the on-screen keyboard would.</summary>
+	public static string TypeText(string text)
+	{
+		UIInput input = Engine.AllObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<UIInput>())
+			.FirstOrDefault(i => i != null && (i.GetComponent<Collider>() == null || i.GetComponent<Collider>().enabled));
+		if (input == null)
+		{
+			return "nothing takes text now";
+		}
+		input.value = text;
+		Engine.Step();
+		return string.Empty;
+	}
+
 	/// <summary>The screen as text.</summary>
 	public static string Look()
 	{
@@ -128,6 +144,8 @@ public static class Program
 			if (popup != null) text.AppendLine("popup: " + go.name);
 			UILabel label = go.GetComponent<UILabel>();
 			if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) text.AppendLine("label " + go.name + ": " + label.text.Replace("\n", " "));
+			UIInput input = go.GetComponent<UIInput>();
+			if (input != null) text.AppendLine("input " + go.name + ": " + input.value);
 			if (go.GetComponent<tk2dUIItem>() != null || go.GetComponent<UIButton>() != null || go.GetComponent<UIToggle>() != null)
 				text.AppendLine("button: " + go.name);
 		}

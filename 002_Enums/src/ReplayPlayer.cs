@@ -32,7 +32,7 @@ public class ReplayPlayer : MonoBehaviour {
 
 	private bool _gameRunning = false;
 	private bool _usedPowerUp = false;
-	private readonly Vector3 GHOST_SPAWN = new Vector3(-47.5f, 0f, -0.5f);
+	private readonly Vector3 GHOST_SPAWN = new Vector3(0f, 0f, -0.5f);
 	private GoatChallenge _currentChallenge;
 
 	public static ReplayPlayer Instance { get; private set; }
@@ -80,7 +80,7 @@ public class ReplayPlayer : MonoBehaviour {
 				Debug.Log("Challenge is not rewarded.");
 				// Zero-based rank tiers: 0 to 20 pays 200, 21 to 50 pays 100, and anything higher
 				// pays 50. For example, index 35 gives 100.
-				int index = CachedDataManager.Instance.LocalTopLeaderboards.IndexOf(challenge);
+				int index = CachedDataManager.Instance.LocalTopLeaderboards.FindIndex(c => c.ID == challenge.ID);
 				if (index <= 20) {
 					RewardAmount = 200;
 				} else if (index > 20 && index <= 50) {

@@ -1,0 +1,287 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// A run posted from a whole run (seed 7, score 35) by a signed-in player, then a restart that
+	/// syncs it: the folder, and what the player saw on the way.
+	/// </summary>
+	public class PostedRun
+	{
+		public readonly string Dir;
+		public readonly string AfterDeath, AfterFlag, AfterPost, PendingAfterPost, ServerAfterPost, ServerAfterRestart;
+		public readonly int Score, RunsAfterPost, RunsAfterRestart;
+
+		public PostedRun()
+		{
+			Dir = ServerTests.DataDir("\"totalRuns\": 1, \"CompletedSubmitTutorial\": 1", true);
+			using (GameSession game = new GameSession(Dir, 7))
+			{
+				game.Run("click StartCollider");
+				game.Play(60);
+				AfterDeath = game.Run("wait 3", "look");
+				Score = game.Interface.Score;
+				AfterFlag = game.Run("click FlagButton", "look");
+				AfterPost = game.Run("click BuyWithGems", "wait 0.5", "look");
+				RunsAfterPost = game.Static("CachedDataManager", "Instance").LocalRunData.Count;
+				PendingAfterPost = File.ReadAllText(Path.Combine(Dir, "prefs.json"));
+				ServerAfterPost = File.ReadAllText(Path.Combine(Dir, "server_records.json"));
+			}
+			using (GameSession game = new GameSession(Dir))
+			{
+				RunsAfterRestart = game.Static("CachedDataManager", "Instance").LocalRunData.Count;
+				ServerAfterRestart = File.ReadAllText(Path.Combine(Dir, "server_records.json"));
+			}
+		}
+	}
+
+	/// <summary>The game's server jobs from the start, with the host's commands, and the rules they rest on.</summary>
+	public class ServerTests : IClassFixture<PostedRun>
+	{
+		private readonly PostedRun _posted;
+
+		public ServerTests(PostedRun posted)
+		{
+			_posted = posted;
+		}
+
+		public static string DataDir(string prefs, bool signedIn)
+		{
+			string dir = Directory.CreateTempSubdirectory("game-test").FullName;
+			File.WriteAllText(Path.Combine(dir, "prefs.json"), "{" + prefs + "}");
+			if (signedIn)
+			{
+				File.WriteAllText(Path.Combine(dir, "parse_current_user.json"), "{\"ObjectId\": \"u1\", \"Username\": \"Tess\", \"Fields\": {\"FBName\": \"Tess\"}}");
+			}
+			return dir;
+		}
+
+		// an earlier start of a signed-in player whose runs are still to be sent
+		private static string PendingRuns(string prefs, params string[] runs)
+		{
+			string list = JsonSerializer.Serialize("[" + string.Join(",", runs) + "]");
+			return DataDir("\"totalRuns\": 1, \"CompletedSubmitTutorial\": 1, \"SYNCED_KEYS\": \"[\\\"RunData\\\"]\", \"RunData\": " + list + prefs, true);
+		}
+
+		private static string Run(string owner, int score, int seed = 7, double death = 5000, string version = "1.0")
+		{
+			return "{\"Owner\":\"" + owner + "\",\"Score\":" + score + ",\"Seed\":" + seed + ",\"Jumps\":[],\"Skin\":\"Classic\",\"Level\":\"Frozen\",\"Powerup\":\"None\",\"PowerupStart\":-1000.0,\"PowerupEnd\":-1000.0,\"DeathPosition\":" + death.ToString("F1", System.Globalization.CultureInfo.InvariantCulture) + ",\"CreatedAt\":\"01/01/0001 00:00:00\",\"ID\":null,\"Version\":\"" + version + "\"}";
+		}
+
+		// runs that other players sent earlier, as the server keeps them
+		private static string OnServer(string dir, params string[] runs)
+		{
+			IEnumerable<string> records = runs.Select((run, i) => "{\"ObjectId\": \"r" + i + "\", \"CreatedAt\": \"" + DateTime.UtcNow.ToString("o") + "\", \"OwnerId\": \"o" + i + "\", \"OwnerName\": \"" + JsonDocument.Parse(run).RootElement.GetProperty("Owner").GetString()
+				+ "\", \"Score\": " + JsonDocument.Parse(run).RootElement.GetProperty("Score").GetInt32() + ", \"Data\": " + JsonSerializer.Serialize(run) + "}");
+			File.WriteAllText(Path.Combine(dir, "server_records.json"), "{\"Players\": [], \"Runs\": [" + string.Join(",", records) + "]}");
+			return dir;
+		}
+
+		private static string CopyOf(string dir)
+		{
+			string copy = Directory.CreateTempSubdirectory("game-test").FullName;
+			foreach (string file in Directory.GetFiles(dir))
+			{
+				File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
+			}
+			return copy;
+		}
+
+		private static dynamic TopRuns(GameSession game)
+		{
+			return game.Static("CachedDataManager", "Instance").LocalTopLeaderboards;
+		}
+
+		private static string[] Rows(GameSession game, string label)
+		{
+			return game.Look().Split('\n').Where(l => l.StartsWith("label " + label + ": ")).Select(l => l.Substring(label.Length + 8).Trim()).ToArray();
+		}
+
+		// picks the first row of the leaderboard tab and closes the menu
+		private static void ChooseTopRow(GameSession game)
+		{
+			game.Run("click Leaderboard", "wait 0.2", "click LeaderboardItem(Clone)", "click Leaderboard");
+		}
+
+		private static void PlayUntilDeath(GameSession game)
+		{
+			game.Play(90);
+			game.Run("wait 0.1");
+		}
+
+		[Fact]
+		public void TheLoginButtonSignsInShowsTheLoggedInButtonAndTheTimedSyncReachesTheServer()
+		{
+			using (GameSession game = new GameSession())
+			{
+				Assert.Contains("button: FBConnect", game.Look());
+				game.Run("click FBConnect");
+				string look = game.Look();
+				Assert.Contains("button: FBLoggedIn", look);
+				Assert.DoesNotContain("button: FBConnect", look);
+				Assert.True((bool)game.Static("SkyVuParse.UserManager", "IsLoggedIn"));
+				Assert.False(string.IsNullOrEmpty((string)game.Static("Parse.ParseUser", "CurrentUser").Get<string>("FBName")));
+				Assert.False(File.Exists(Path.Combine(game.DataDir, "server_records.json")));
+				game.Run("wait 61");
+				Assert.Contains("\"OwnerId\"", File.ReadAllText(Path.Combine(game.DataDir, "server_records.json")));
+			}
+		}
+
+		[Fact]
+		public void TheFlagPostsTheRunFreeAndItIsSentAtTheNextSync()
+		{
+			Assert.True(_posted.Score >= 20);
+			Assert.Contains("button: FlagButton", _posted.AfterDeath);
+			Assert.Contains("label Price: Free", _posted.AfterFlag);
+			Assert.DoesNotContain("BuyWithVideo", _posted.AfterFlag);
+			Assert.Contains("popup: FlagCongratsPopup(Clone)", _posted.AfterPost);
+			Assert.DoesNotContain("Post your run", _posted.AfterPost);
+			Assert.Equal(1, _posted.RunsAfterPost);
+			Assert.Contains("\"SYNCED_KEYS\": \"[\\u0022PlayerData\\u0022,\\u0022RunData\\u0022]\"", _posted.PendingAfterPost);
+			Assert.Contains("\"LastFreeRunPost\"", _posted.PendingAfterPost);
+			Assert.Contains("\"Runs\": []", _posted.ServerAfterPost);
+			Assert.Equal(0, _posted.RunsAfterRestart);
+			Assert.Contains("\"OwnerName\": \"Tess\",\n      \"Score\": " + _posted.Score, _posted.ServerAfterRestart);
+		}
+
+		[Fact]
+		public void ASyncSendsThePendingRunsPaysTheirPlacingsAtTheNewGameAndKeepsTheTopRunsOfThisVersion()
+		{
+			using (GameSession game = new GameSession(PendingRuns("", Run("Tess", 50), Run("Tess", 40, version: "0.9"))))
+			{
+				Assert.Equal(0, game.Static("CachedDataManager", "Instance").LocalRunData.Count);
+				Assert.DoesNotContain("RunData", Prefs(game, "SYNCED_KEYS"));
+				Assert.Equal(2, Regex(File.ReadAllText(Path.Combine(game.DataDir, "server_records.json")), "\"OwnerName\""));
+				Assert.Equal(400, game.Interface.GemScore);
+				Assert.Equal(0, game.Interface.Top100RewardAmount);
+				Assert.Contains("popup: Top100CongratsPopup(Clone)", game.Look());
+				Assert.Equal(1, TopRuns(game).Count);
+				Assert.Equal(50, TopRuns(game)[0].Score);
+
+				game.Run("wait 61");
+				Assert.Equal(1, TopRuns(game).Count);
+				Assert.Equal(400, game.Interface.GemScore);
+			}
+		}
+
+		private static string Prefs(GameSession game, string key)
+		{
+			return JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataDir, "prefs.json"))).RootElement.GetProperty(key).ToString();
+		}
+
+		private static int Regex(string text, string what)
+		{
+			return System.Text.RegularExpressions.Regex.Matches(text, what).Count;
+		}
+
+		[Fact]
+		public void TheLeaderboardListsTheTopRunsAndSearchesByNameOrScoreWithACooldown()
+		{
+			string[] samples = { Run("Sam K", 707), Run("Peach", 430), Run("Bowser", 123), Run("Mario", 23) };
+			using (GameSession game = new GameSession(OnServer(DataDir("", true), samples)))
+			{
+				game.Run("click Leaderboard", "wait 0.2");
+				Assert.Equal(new[] { "Sam K", "Peach", "Bowser", "Mario" }, Rows(game, "Owner"));
+				Assert.Equal(new[] { "707", "430", "123", "23" }, Rows(game, "RunScore"));
+				Assert.Equal("48H", Rows(game, "HoursLeft")[0]);
+
+				game.Run("type pea", "click SearchButton", "wait 0.3");
+				Assert.Equal(new[] { "Peach" }, Rows(game, "Owner"));
+				Assert.Contains("input SearchInput: 10", game.Look());
+				Assert.Equal("nothing takes text now", game.Run("type 123"));
+				game.Run("click SearchButton", "wait 0.1");
+				Assert.Equal(4, Rows(game, "Owner").Length);
+
+				game.Run("wait 10", "type 123", "click SearchButton", "wait 0.3");
+				Assert.Equal(new[] { "Bowser" }, Rows(game, "Owner"));
+				game.Run("wait 10", "type nobody", "click SearchButton", "wait 0.3");
+				Assert.Empty(Rows(game, "Owner"));
+				Assert.Contains("label NoResults: No results", game.Look());
+				game.Run("type", "click SearchButton", "wait 0.1");
+				Assert.Equal(4, Rows(game, "Owner").Length);
+			}
+		}
+
+		[Fact]
+		public void AChosenRunIsReplayedByAGhostOnItsLevelAndPassingItsGoalLineWinsItsTopReward()
+		{
+			using (GameSession game = new GameSession(CopyOf(_posted.Dir)))
+			{
+				dynamic run = TopRuns(game)[0];
+				ChooseTopRow(game);
+				Assert.Equal("Play", game.Static("ReplayManager", "Instance").Mode.ToString());
+				Assert.Equal((int)run.Seed, (int)game.Static("RandomGenerator", "Instance").Seed);
+				game.Run("click StartCollider", "wait 0.1");
+				Assert.Equal((float)(double)run.DeathPosition, (float)game.Find("ChallengeGoalLine").Single().transform.position.x, 2);
+
+				PlayUntilDeath(game);
+				dynamic ghost = game.Find("GhostPlayer").Single();
+				Assert.Equal(game.GoatX, (float)ghost.transform.position.x, 1);
+				Assert.Equal((float)game.Goat.transform.position.y, (float)ghost.transform.position.y, 1);
+				Assert.Contains("label Title: Continue?", game.Look());
+
+				int gems = game.Interface.GemScore;
+				game.Run("click ContinueGems", "click ContinueReady", "wait 3");
+				Assert.True((bool)game.Static("ReplayPlayer", "Instance").BeatChallenge);
+				PlayUntilDeath(game);
+				game.Run("wait 3");
+				string look = game.Look();
+				Assert.Contains("label Title: You won!", look);
+				Assert.Contains("label Message: You beat a top run and won 200 gems!", look);
+				Assert.Equal(gems - 100 + 200, game.Interface.GemScore);
+
+				game.Run("click CloseButton", "wait 3", "click TryAgain", "wait 2");
+				Assert.Equal("Record", game.Static("ReplayManager", "Instance").Mode.ToString());
+				ChooseTopRow(game);
+				Assert.Equal(0, game.Static("ReplayPlayer", "Instance").RewardAmount);
+			}
+		}
+
+		// the posted run by another player, with its goal line out of reach
+		private string RivalOfThePostedRun()
+		{
+			string data = JsonDocument.Parse(_posted.ServerAfterRestart).RootElement.GetProperty("Runs")[0].GetProperty("Data").GetString();
+			data = System.Text.RegularExpressions.Regex.Replace(data, "\"DeathPosition\":[0-9.]+", "\"DeathPosition\":5000.0");
+			return data.Replace("\"Owner\":\"Tess\"", "\"Owner\":\"Rival\"");
+		}
+
+		[Fact]
+		public void AfterADeathInAChallengeGemsBuyARespawnWithThePowerBallAndTheTimeoutEndsTheRun()
+		{
+			using (GameSession game = new GameSession(PendingRuns(", \"GemScore\": 300", RivalOfThePostedRun())))
+			{
+				game.Run("click CloseButton", "wait 0.3");
+				ChooseTopRow(game);
+				game.Run("click StartCollider");
+				PlayUntilDeath(game);
+				float deathX = game.GoatX;
+				Assert.Contains("label Price: 100", game.Look());
+				game.Run("click ContinueGems");
+				Assert.Equal(400, game.Interface.GemScore);
+				game.Run("click ContinueReady");
+				Assert.Equal("Running", game.Find("GhostPlayer").Single().CurrentPlayerState.ToString());
+				Assert.Equal("PowerBall", game.Goat.CurrentPowerUp.ToString());
+				Assert.InRange(game.GoatX, deathX, deathX + 1);
+				Assert.DoesNotContain("ContinueReady", game.Run("wait 0.3", "look"));
+
+				PlayUntilDeath(game);
+				Assert.True(game.GoatX > deathX + 5);
+				Assert.Contains("label Price: 200", game.Look());
+				game.Run("wait 7");
+				Assert.Equal("Dead", game.Goat.CurrentPlayerState.ToString());
+				Assert.Contains("label Title: So close!", game.Run("wait 2", "look"));
+				Assert.Equal(400, game.Interface.GemScore);
+
+				game.Run("click CloseButton", "wait 3", "click TryAgain", "wait 2");
+				Assert.Equal("Play", game.Static("ReplayManager", "Instance").Mode.ToString());
+				Assert.Equal("Rival", game.Static("ReplayPlayer", "Instance").CurrentChallenge.Owner);
+				Assert.Single(game.Find("GhostPlayer"));
+			}
+		}
+	}
+}
