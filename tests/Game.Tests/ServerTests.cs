@@ -283,5 +283,100 @@ namespace Game.Tests
 				Assert.Single(game.Find("GhostPlayer"));
 			}
 		}
+
+		[Fact]
+		public void PlacingsPayTwoHundredInTheTopTwentyOneHundredToFiftyElseFiftyOnceAtTheNewGame()
+		{
+			string[] rivals = Enumerable.Range(0, 79).Select(i => Run("Rival" + i, 10000 - 10 * i)).ToArray();
+			string dir = OnServer(PendingRuns("", Run("Tess", 20000), Run("Tess", 9725), Run("Tess", 9235)), rivals);
+			using (GameSession game = new GameSession(dir))
+			{
+				Assert.Equal(350, game.Interface.GemScore);
+				Assert.Equal(0, game.Interface.Top100RewardAmount);
+				Assert.Equal(82, TopRuns(game).Count);
+			}
+			using (GameSession game = new GameSession(dir))
+			{
+				Assert.Equal(350, game.Interface.GemScore);
+				Assert.DoesNotContain("Top100CongratsPopup", game.Look());
+			}
+		}
+
+		[Fact]
+		public void WithinFortyEightHoursOfAFreePostAPostCostsGemsOrAVideoAndATooLowScorePostsNothing()
+		{
+			long lastFree = DateTime.Now.AddHours(-47).Ticks;
+			string prefs = "\"totalRuns\": 1, \"CompletedSubmitTutorial\": 1, \"GemScore\": 50, \"LastFreeRunPost\": \"" + lastFree + "\"";
+			using (GameSession game = new GameSession(DataDir(prefs, true), 7))
+			{
+				game.Run("click StartCollider");
+				game.Play(60);
+				string look = game.Run("wait 3", "click FlagButton", "look");
+				Assert.Contains("label Price: 100", look);
+				Assert.Contains("button: BuyWithVideo", look);
+				int gems = game.Interface.GemScore;
+				Assert.Contains("label Status: Not enough gems!", game.Run("click BuyWithGems", "wait 0.5", "look"));
+				Assert.Equal(0, game.Static("CachedDataManager", "Instance").LocalRunData.Count);
+				Assert.Contains("popup: FlagCongratsPopup(Clone)", game.Run("click BuyWithVideo", "wait 0.5", "look"));
+				Assert.Equal(1, game.Static("CachedDataManager", "Instance").LocalRunData.Count);
+				Assert.Equal(gems, game.Interface.GemScore);
+				Assert.Equal(lastFree, (long)game.Interface.LastFreeRunPost);
+			}
+			using (GameSession game = new GameSession(DataDir("\"totalRuns\": 1, \"CompletedSubmitTutorial\": 1", true), 1))
+			{
+				game.Run("click StartCollider");
+				game.Play(60);
+				string look = game.Run("wait 3", "click FlagButton", "look");
+				Assert.True(game.Interface.Score < 20);
+				Assert.Contains("label Status: Your score is too low to post.", look);
+				Assert.DoesNotContain("BuyWith", look);
+				Assert.Equal(0, game.Static("CachedDataManager", "Instance").LocalRunData.Count);
+			}
+		}
+
+		[Fact]
+		public void EachContinueCostsOneHundredGemsMoreOnlyTheFirstOffersAVideoAndTheFourthDeathEndsTheRun()
+		{
+			using (GameSession game = new GameSession(PendingRuns(", \"GemScore\": 1000", RivalOfThePostedRun())))
+			{
+				game.Run("click CloseButton", "wait 0.3");
+				ChooseTopRow(game);
+				game.Run("click StartCollider");
+				PlayUntilDeath(game);
+				string look = game.Look();
+				Assert.Contains("label Price: 100", look);
+				Assert.Contains("button: ContinueVideo", look);
+				game.Run("click ContinueVideo", "click ContinueReady", "wait 0.3");
+				foreach (int price in new[] { 200, 300 })
+				{
+					PlayUntilDeath(game);
+					look = game.Look();
+					Assert.Contains("label Price: " + price, look);
+					Assert.DoesNotContain("ContinueVideo", look);
+					game.Run("click ContinueGems", "click ContinueReady", "wait 0.3");
+				}
+				Assert.Equal(1200 - 200 - 300, game.Interface.GemScore);
+				PlayUntilDeath(game);
+				Assert.DoesNotContain("ContinueGems", game.Look());
+				Assert.Contains("label Title: So close!", game.Run("wait 3", "look"));
+			}
+		}
+
+		[Fact]
+		public void AChallengePaysByItsPlaceInTheTopRunsEvenFoundBySearchAndNothingOnceRewarded()
+		{
+			string[] rivals = Enumerable.Range(0, 60).Select(i => Run("Rival" + i, 1000 - 10 * i)).ToArray();
+			using (GameSession game = new GameSession(OnServer(DataDir("\"RewardedRuns\": \"[\\\"r1\\\"]\"", true), rivals)))
+			{
+				game.Run("click Leaderboard", "wait 0.2");
+				int[] rewards = new[] { 1000, 990, 650, 450 }.Select(score =>
+				{
+					game.Run("wait 10", "type " + score, "click SearchButton", "wait 0.3", "click LeaderboardItem(Clone)");
+					Assert.True((bool)game.Static("ReplayPlayer", "Instance").Top100);
+					return (int)game.Static("ReplayPlayer", "Instance").RewardAmount;
+				}).ToArray();
+				Assert.Equal(new[] { 200, 0, 100, 50 }, rewards);
+			}
+		}
 	}
 }
