@@ -169,7 +169,7 @@ namespace Game.Tests
 				Assert.False((bool)ads.PlayingAd || (bool)social.OtherAppFocus);
 
 				SetStatic(game, "UnityEngine.Application", "internetReachability", "NotReachable");
-				Assert.Contains("popup: PopupNoInternet(Clone)", game.Run("click FreeGems", "look"));
+				Assert.Contains("popup: NoInternetPopup(Clone)", game.Run("click FreeGems", "look"));
 			}
 			using (GameSession game = StartWith(", \"NumResumes\": 2"))
 			{

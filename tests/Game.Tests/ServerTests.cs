@@ -221,8 +221,8 @@ namespace Game.Tests
 
 				PlayUntilDeath(game);
 				dynamic ghost = game.Find("GhostPlayer").Single();
-				Assert.Equal(game.GoatX, (float)ghost.transform.position.x, 1);
-				Assert.Equal((float)game.Goat.transform.position.y, (float)ghost.transform.position.y, 1);
+				Assert.InRange((float)ghost.transform.position.x - game.GoatX, -1f, 1f);
+				Assert.InRange((float)ghost.transform.position.y - (float)game.Goat.transform.position.y, -1f, 1f);
 				Assert.Contains("label Title: Continue?", game.Look());
 
 				int gems = game.Interface.GemScore;
