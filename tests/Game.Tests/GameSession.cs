@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
+using System.Text.Json.Nodes;
 
 namespace Game.Tests
 {
@@ -23,12 +24,30 @@ namespace Game.Tests
 		public GameSession(string dataDir = null, int seed = 1)
 		{
 			DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-test").FullName;
+			EarlierStart(DataDir);
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 			Environment.SetEnvironmentVariable("GAME_SEED", seed.ToString());
 			_context = new IsolatedContext();
 			_game = _context.LoadFromAssemblyPath(Path.Combine(Folder, "Game.dll"));
 			_stubs = _context.LoadFromAssemblyPath(Path.Combine(Folder, "Stubs.dll"));
 			Program("Start");
+		}
+
+		/// <summary>Unless the saved prefs say otherwise, an earlier start today took the daily reward and finished the shopping tutorial, so other jobs' tests meet neither.</summary>
+		private static void EarlierStart(string dir)
+		{
+			string path = Path.Combine(dir, "prefs.json");
+			JsonObject prefs = File.Exists(path) ? (JsonObject)JsonNode.Parse(File.ReadAllText(path)) : new JsonObject();
+			if (!prefs.ContainsKey("Today"))
+			{
+				prefs["Today"] = DateTime.Today.DayOfYear;
+				prefs["CollectedDailyReward"] = 1;
+			}
+			if (!prefs.ContainsKey("CompletedShoppingTutorial"))
+			{
+				prefs["CompletedShoppingTutorial"] = 1;
+			}
+			File.WriteAllText(path, prefs.ToJsonString());
 		}
 
 		private object Program(string method, params object[] args)
