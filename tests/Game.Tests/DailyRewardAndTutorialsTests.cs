@@ -150,7 +150,7 @@ namespace Game.Tests
 				Assert.Equal("SubmitRunTutorial", game.State);
 				Assert.True((bool)game.Interface.ShowSubmitTutorial);
 				Assert.Equal(1, Pref(game, "CompletedSubmitTutorial"));
-				dynamic arrow = game.Find("SubmitRunTutorial").Single().transform.Find("SubmitArrow").GetComponent(Stub(game, "UISprite"));
+				dynamic arrow = game.Find("SubmitRunTutorial").First(tutorial => tutorial.transform.parent == null).transform.Find("SubmitArrow").GetComponent(Stub(game, "UISprite"));
 				Assert.True((bool)arrow.enabled);
 				Assert.Equal("FlagButton", (string)arrow.leftAnchor.target.name);
 				game.Run("click TryAgain", "wait 1");
