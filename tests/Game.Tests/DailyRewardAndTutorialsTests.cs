@@ -137,7 +137,7 @@ namespace Game.Tests
 		public void ARunWorthPostingWhileSignedInStartsTheSubmitTutorialAtTheFlag()
 		{
 			string dir = Directory.CreateTempSubdirectory("game-test").FullName;
-			File.WriteAllText(Path.Combine(dir, "parse_current_user.json"), "{\"ObjectId\": \"p1\", \"Username\": \"Local Player\", \"Fields\": {}}");
+			File.WriteAllText(Path.Combine(dir, "parse_current_user.json"), "{\"ObjectId\": \"p1\", \"Username\": \"Local Player\", \"Fields\": {\"FBName\": \"Local Player\"}}");
 			using (GameSession game = new GameSession(dir))
 			{
 				game.Run("click StartCollider", "wait 2", "tap");
@@ -162,7 +162,7 @@ namespace Game.Tests
 		public void AfterTheSubmitTutorialTheLeaderboardTutorialsFiveStepsAdvanceAndItsDoneFlagIsKept()
 		{
 			string dir;
-			using (GameSession game = StartWith(", \"CompletedSubmitTutorial\": 1"))
+			using (GameSession game = StartWith(", \"CompletedSubmitTutorial\": 1, \"LBTStatus\": 0"))
 			{
 				dir = game.DataDir;
 				Assert.Equal("LeaderboardTutorial", game.State);

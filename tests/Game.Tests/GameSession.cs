@@ -33,7 +33,7 @@ namespace Game.Tests
 			Program("Start");
 		}
 
-		/// <summary>Unless the saved prefs say otherwise, an earlier start today took the daily reward and finished the shopping tutorial, so other jobs' tests meet neither.</summary>
+		/// <summary>Unless the saved prefs say otherwise, an earlier start today took the daily reward and finished the shopping and leaderboard tutorials, so other jobs' tests meet none of them.</summary>
 		private static void EarlierStart(string dir)
 		{
 			string path = Path.Combine(dir, "prefs.json");
@@ -43,9 +43,12 @@ namespace Game.Tests
 				prefs["Today"] = DateTime.Today.DayOfYear;
 				prefs["CollectedDailyReward"] = 1;
 			}
-			if (!prefs.ContainsKey("CompletedShoppingTutorial"))
+			foreach (string done in new[] { "CompletedShoppingTutorial", "LBTStatus" })
 			{
-				prefs["CompletedShoppingTutorial"] = 1;
+				if (!prefs.ContainsKey(done))
+				{
+					prefs[done] = 1;
+				}
 			}
 			File.WriteAllText(path, prefs.ToJsonString());
 		}
