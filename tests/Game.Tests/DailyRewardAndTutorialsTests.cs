@@ -138,7 +138,7 @@ namespace Game.Tests
 		{
 			string dir = Directory.CreateTempSubdirectory("game-test").FullName;
 			File.WriteAllText(Path.Combine(dir, "parse_current_user.json"), "{\"ObjectId\": \"p1\", \"Username\": \"Local Player\", \"Fields\": {\"FBName\": \"Local Player\"}}");
-			using (GameSession game = new GameSession(dir))
+			using (GameSession game = new GameSession(dir, seed: 10))
 			{
 				game.Run("click StartCollider", "wait 2", "tap");
 				game.Play(60);
