@@ -1,10 +1,13 @@
 // Stand-in for the Google Play Game Services plugin (PlayGameServices, GPGManager and their data
-// types). authenticate signs the local player in at once; submitted scores and unlocked or
-// incremented achievements are kept in memory (for the current data folder) and score loads are
-// answered from them. Every call answers through the GPGManager events, as the plugin does.
+// types). authenticate signs the local player in; the scores submitted to each leaderboard (one
+// best a player) and the unlocked or incremented achievements are kept in a file in the data folder,
+// and score loads are answered from them, best first. Every call answers through the GPGManager
+// events on the next frame, as the plugin's messages from the service do.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using UnityEngine;
 
 public enum GPGLeaderboardTimeScope
@@ -65,6 +68,11 @@ public static class GPGManager
 		if (authenticationSucceededEvent != null) authenticationSucceededEvent(playerId);
 	}
 
+	internal static void UserSignedOut()
+	{
+		if (userSignedOutEvent != null) userSignedOutEvent();
+	}
+
 	internal static void UnlockAchievementFailed(string id, string error)
 	{
 		if (unlockAchievementFailedEvent != null) unlockAchievementFailedEvent(id, error);
@@ -110,158 +118,222 @@ public static class PlayGameServices
 {
 	private const string PLAYER_ID = "local-player";
 	private const string NOT_SIGNED_IN = "The player is not signed in.";
+	private const string FILE_NAME = "playgames.json";
 
-	/// What the service holds for one data folder.
-	private class State
+	/// One player's best on a leaderboard.
+	internal class ScoreRecord
 	{
-		public bool SignedIn;
-		public Dictionary<string, GPGScore> BestScores = new Dictionary<string, GPGScore>();
-		public Dictionary<string, GPGAchievementMetadata> Achievements = new Dictionary<string, GPGAchievementMetadata>();
+		public string PlayerId { get; set; }
+		public string DisplayName { get; set; }
+		public long Value { get; set; }
+		public long WriteTimestamp { get; set; }
 	}
 
-	private static State _state;
-	private static string _statePath;
+	internal class AchievementRecord
+	{
+		public int CompletedSteps { get; set; }
+		public bool IsUnlocked { get; set; }
+	}
 
-	private static State Current
+	/// What the service holds for one data folder.
+	internal class Store
+	{
+		public Dictionary<string, List<ScoreRecord>> Scores { get; set; } = new Dictionary<string, List<ScoreRecord>>();
+		public Dictionary<string, AchievementRecord> Achievements { get; set; } = new Dictionary<string, AchievementRecord>();
+	}
+
+	private static Store _store;
+	private static string _storePath;
+	private static bool _signedIn;
+
+	private static Store Current
 	{
 		get
 		{
-			string path = Application.persistentDataPath;
-			if (_state == null || _statePath != path)
+			string path = Path.Combine(Application.persistentDataPath, FILE_NAME);
+			if (_store == null || _storePath != path)
 			{
-				_state = new State();
-				_statePath = path;
+				_store = File.Exists(path) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path)) : null;
+				if (_store == null) _store = new Store();
+				if (_store.Scores == null) _store.Scores = new Dictionary<string, List<ScoreRecord>>();
+				if (_store.Achievements == null) _store.Achievements = new Dictionary<string, AchievementRecord>();
+				_storePath = path;
 			}
-			return _state;
+			return _store;
 		}
+	}
+
+	private static void Save()
+	{
+		File.WriteAllText(_storePath, JsonSerializer.Serialize(_store, new JsonSerializerOptions { WriteIndented = true }));
 	}
 
 	public static bool isSignedIn()
 	{
-		return Current.SignedIn;
+		return _signedIn;
 	}
 
+	/// The sign-in is answered on the next frame; the player is signed in from then.
 	public static void authenticate()
 	{
-		Current.SignedIn = true;
-		GPGManager.AuthenticationSucceeded(PLAYER_ID);
+		GPGMessages.Send(() =>
+		{
+			_signedIn = true;
+			GPGManager.AuthenticationSucceeded(PLAYER_ID);
+		});
 	}
 
-	/// Keeps the better of the stored and the submitted score.
+	/// Signs the player out, as the player does from the service's own screens.
+	public static void signOut()
+	{
+		GPGMessages.Send(() =>
+		{
+			_signedIn = false;
+			GPGManager.UserSignedOut();
+		});
+	}
+
+	/// Keeps the better of the player's stored and submitted score.
 	public static void submitScore(string leaderboardId, long score)
 	{
-		if (!Current.SignedIn)
+		if (!isSignedIn())
 		{
-			GPGManager.SubmitScoreFailed(leaderboardId, NOT_SIGNED_IN);
+			GPGMessages.Send(() => GPGManager.SubmitScoreFailed(leaderboardId, NOT_SIGNED_IN));
 			return;
 		}
-		GPGScore best;
-		bool newBest = !Current.BestScores.TryGetValue(leaderboardId, out best) || score > best.value;
+		List<ScoreRecord> scores;
+		if (!Current.Scores.TryGetValue(leaderboardId, out scores))
+		{
+			scores = new List<ScoreRecord>();
+			Current.Scores[leaderboardId] = scores;
+		}
+		ScoreRecord best = scores.FirstOrDefault(s => s.PlayerId == PLAYER_ID);
+		bool newBest = best == null || score > best.Value;
 		if (newBest)
 		{
-			Current.BestScores[leaderboardId] = new GPGScore
-			{
-				leaderboardId = leaderboardId,
-				playerId = PLAYER_ID,
-				displayName = FacebookCombo.UserName,
-				rank = 1,
-				value = score,
-				writeTimestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
-			};
+			scores.Remove(best);
+			scores.Add(new ScoreRecord { PlayerId = PLAYER_ID, DisplayName = FacebookCombo.UserName, Value = score, WriteTimestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
+			Save();
 		}
 		Dictionary<string, object> report = new Dictionary<string, object>();
 		report["leaderboardId"] = leaderboardId;
 		report["playerId"] = PLAYER_ID;
 		report["score"] = score;
 		report["newBest"] = newBest;
-		GPGManager.SubmitScoreSucceeded(leaderboardId, report);
+		GPGMessages.Send(() => GPGManager.SubmitScoreSucceeded(leaderboardId, report));
 	}
 
-	/// Answers with the scores kept for the leaderboard that were written within the time scope:
-	/// the local player's best, ranked first, or none.
+	/// Answers with the bests kept for the leaderboard that were written within the time scope,
+	/// highest first and ranked from 1. Every player kept counts as a friend.
 	public static void loadScoresForLeaderboard(string leaderboardId, GPGLeaderboardTimeScope timeScope, bool isSocial, bool personalWindow)
 	{
-		if (!Current.SignedIn)
+		if (!isSignedIn())
 		{
-			GPGManager.LoadScoresFailed(leaderboardId, NOT_SIGNED_IN);
+			GPGMessages.Send(() => GPGManager.LoadScoresFailed(leaderboardId, NOT_SIGNED_IN));
 			return;
 		}
-		List<GPGScore> scores = new List<GPGScore>();
-		GPGScore best;
-		if (Current.BestScores.TryGetValue(leaderboardId, out best))
-		{
-			DateTime written = DateTimeOffset.FromUnixTimeMilliseconds(best.writeTimestamp).UtcDateTime;
-			bool inScope = timeScope == GPGLeaderboardTimeScope.AllTime
-				|| (timeScope == GPGLeaderboardTimeScope.Week && DateTime.UtcNow - written <= TimeSpan.FromDays(7))
-				|| (timeScope == GPGLeaderboardTimeScope.Today && written.Date == DateTime.UtcNow.Date);
-			if (inScope)
+		List<ScoreRecord> kept;
+		if (!Current.Scores.TryGetValue(leaderboardId, out kept))
+			kept = new List<ScoreRecord>();
+		DateTime now = DateTime.UtcNow;
+		List<GPGScore> scores = kept.Where(s =>
 			{
-				scores.Add(new GPGScore
-				{
-					leaderboardId = best.leaderboardId,
-					playerId = best.playerId,
-					displayName = best.displayName,
-					rank = 1,
-					value = best.value,
-					writeTimestamp = best.writeTimestamp
-				});
-			}
-		}
-		GPGManager.LoadScoresSucceeded(scores);
+				DateTime written = DateTimeOffset.FromUnixTimeMilliseconds(s.WriteTimestamp).UtcDateTime;
+				return timeScope == GPGLeaderboardTimeScope.AllTime
+					|| (timeScope == GPGLeaderboardTimeScope.Week && now - written <= TimeSpan.FromDays(7))
+					|| (timeScope == GPGLeaderboardTimeScope.Today && written.Date == now.Date);
+			})
+			.OrderByDescending(s => s.Value)
+			.Select((s, i) => new GPGScore { leaderboardId = leaderboardId, playerId = s.PlayerId, displayName = s.DisplayName, rank = i + 1, value = s.Value, writeTimestamp = s.WriteTimestamp })
+			.ToList();
+		GPGMessages.Send(() => GPGManager.LoadScoresSucceeded(scores));
 	}
 
 	public static void showLeaderboard(string leaderboardId, GPGLeaderboardTimeScope timeScope)
 	{
-		Debug.Log("Play Games: leaderboard " + leaderboardId + " (" + timeScope + ")");
+		List<ScoreRecord> kept;
+		int count = Current.Scores.TryGetValue(leaderboardId, out kept) ? kept.Count : 0;
+		Debug.Log("Play Games: leaderboard " + leaderboardId + " (" + timeScope + "), " + count + " scores");
 	}
 
 	public static void showAchievements()
 	{
-		Debug.Log("Play Games: " + Current.Achievements.Values.Count(a => a.isUnlocked) + " achievements unlocked");
+		Debug.Log("Play Games: " + Current.Achievements.Values.Count(a => a.IsUnlocked) + " achievements unlocked");
 	}
 
 	public static void unlockAchievement(string achievementId, bool showsCompletionNotification)
 	{
-		if (!Current.SignedIn)
+		if (!isSignedIn())
 		{
-			GPGManager.UnlockAchievementFailed(achievementId, NOT_SIGNED_IN);
+			GPGMessages.Send(() => GPGManager.UnlockAchievementFailed(achievementId, NOT_SIGNED_IN));
 			return;
 		}
-		GPGAchievementMetadata achievement = AchievementOf(achievementId);
-		bool newlyUnlocked = !achievement.isUnlocked;
-		achievement.isUnlocked = true;
+		AchievementRecord achievement = AchievementOf(achievementId);
+		bool newlyUnlocked = !achievement.IsUnlocked;
+		achievement.IsUnlocked = true;
+		Save();
 		if (newlyUnlocked && showsCompletionNotification)
 			Debug.Log("Play Games: achievement unlocked " + achievementId);
-		GPGManager.UnlockAchievementSucceeded(achievementId, newlyUnlocked);
+		GPGMessages.Send(() => GPGManager.UnlockAchievementSucceeded(achievementId, newlyUnlocked));
 	}
 
 	/// Adds the steps. How many steps unlock an achievement is set on the service's console, which
 	/// this stand-in has not got, so steps alone unlock nothing.
 	public static void incrementAchievement(string achievementId, int numSteps)
 	{
-		if (!Current.SignedIn)
+		if (!isSignedIn())
 		{
-			GPGManager.IncrementAchievementFailed(achievementId, NOT_SIGNED_IN);
+			GPGMessages.Send(() => GPGManager.IncrementAchievementFailed(achievementId, NOT_SIGNED_IN));
 			return;
 		}
-		AchievementOf(achievementId).completedSteps += numSteps;
-		GPGManager.IncrementAchievementSucceeded(achievementId, false);
+		AchievementOf(achievementId).CompletedSteps += numSteps;
+		Save();
+		GPGMessages.Send(() => GPGManager.IncrementAchievementSucceeded(achievementId, false));
 	}
 
 	/// The achievements the player has unlocked or made progress on.
 	public static List<GPGAchievementMetadata> getAllAchievementMetadata()
 	{
-		return Current.Achievements.Values.Select(a => new GPGAchievementMetadata { achievementId = a.achievementId, completedSteps = a.completedSteps, isUnlocked = a.isUnlocked }).ToList();
+		return Current.Achievements.Select(a => new GPGAchievementMetadata { achievementId = a.Key, completedSteps = a.Value.CompletedSteps, isUnlocked = a.Value.IsUnlocked }).ToList();
 	}
 
-	private static GPGAchievementMetadata AchievementOf(string achievementId)
+	private static AchievementRecord AchievementOf(string achievementId)
 	{
-		GPGAchievementMetadata achievement;
+		AchievementRecord achievement;
 		if (!Current.Achievements.TryGetValue(achievementId, out achievement))
 		{
-			achievement = new GPGAchievementMetadata { achievementId = achievementId };
+			achievement = new AchievementRecord();
 			Current.Achievements[achievementId] = achievement;
 		}
 		return achievement;
+	}
+}
+
+/// The plugin's object that hears the service: the answers sent before a frame are raised in that
+/// frame's Update.
+internal sealed class GPGMessages : MonoBehaviour
+{
+	private static readonly List<Action> _waiting = new List<Action>();
+	private static GPGMessages _instance;
+
+	internal static void Send(Action answer)
+	{
+		if (_instance == null)
+		{
+			GameObject go = new GameObject("GPGManager");
+			DontDestroyOnLoad(go);
+			_instance = go.AddComponent<GPGMessages>();
+		}
+		_waiting.Add(answer);
+	}
+
+	private void Update()
+	{
+		Action[] answers = _waiting.ToArray();
+		_waiting.Clear();
+		foreach (Action answer in answers)
+		{
+			answer();
+		}
 	}
 }

@@ -211,14 +211,17 @@ namespace UnityEngine
 
 	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
 
+	// A keyboard shows for the frame after it opens; then the player accepts the text as it stands.
 	public class TouchScreenKeyboard
 	{
+		private static int _lastOpened = -2;
+		private readonly int _opened;
 		public string text;
-		public bool active;
+		public bool active { get { return Time.frameCount <= _opened + 1; } }
 		public bool done = true;
 		public bool wasCanceled;
-		public static bool visible { get { return false; } }
-		public TouchScreenKeyboard(string text, TouchScreenKeyboardType type, bool autocorrection, bool multiline, bool secure, bool alert, string placeholder) { this.text = text; }
+		public static bool visible { get { return Time.frameCount <= _lastOpened + 1; } }
+		public TouchScreenKeyboard(string text, TouchScreenKeyboardType type, bool autocorrection, bool multiline, bool secure, bool alert, string placeholder) { this.text = text; _opened = _lastOpened = Time.frameCount; }
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false, string placeholder = "")
 		{
 			return new TouchScreenKeyboard(text, type, autocorrection, multiline, secure, alert, placeholder);

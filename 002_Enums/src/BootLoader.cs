@@ -16,6 +16,8 @@ public class BootLoader : MonoBehaviour
 
 	void Start()
 	{
+		// each start is a session; the rate button is offered from the third
+		PlayerPrefs.SetInt("NumSessions", PlayerPrefs.GetInt("NumSessions") + 1);
 		CachedDataManager.Instance.Load();
 		UnlockManager.Instance.LoadAll();
 		Application.LoadLevel(GAME_SCENE);

@@ -128,6 +128,8 @@ public static class Program
 			if (popup != null) text.AppendLine("popup: " + go.name);
 			UILabel label = go.GetComponent<UILabel>();
 			if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) text.AppendLine("label " + go.name + ": " + label.text.Replace("\n", " "));
+			tk2dTextMesh mesh = go.GetComponent<tk2dTextMesh>();
+			if (mesh != null && !string.IsNullOrEmpty(mesh.text)) text.AppendLine("text " + (go.transform.parent != null ? go.transform.parent.name + " " : "") + go.name + ": " + mesh.text);
 			if (go.GetComponent<tk2dUIItem>() != null || go.GetComponent<UIButton>() != null || go.GetComponent<UIToggle>() != null)
 				text.AppendLine("button: " + go.name);
 		}

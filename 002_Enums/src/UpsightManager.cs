@@ -64,7 +64,6 @@ public class UpsightManager : MonoBehaviour
     public static void SendContentRequest(string name)
     {
         Debug.Log("Sending Content Request");
-        SocialMediaManager.Instance.StartOtherAppFocus();
     }
 
 

@@ -55,7 +55,7 @@ namespace Game.Tests
 		public IEnumerable<dynamic> Find(string type)
 		{
 			MethodInfo find = _stubs.GetType("UnityEngine.Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) });
-			return ((Array)find.Invoke(null, new object[] { _game.GetType(type) })).Cast<dynamic>();
+			return ((Array)find.Invoke(null, new object[] { _game.GetType(type) ?? _stubs.GetType(type) })).Cast<dynamic>();
 		}
 
 		public bool IsActive(string name)
@@ -68,6 +68,30 @@ namespace Game.Tests
 			Type t = _game.GetType(type) ?? _stubs.GetType(type);
 			PropertyInfo p = t.GetProperty(property);
 			return p != null ? p.GetValue(null) : t.GetField(property).GetValue(null);
+		}
+
+		/// <summary>Calls a static method of a game or stand-in type.</summary>
+		public dynamic Call(string type, string method, params object[] args)
+		{
+			Type t = _game.GetType(type) ?? _stubs.GetType(type);
+			return t.GetMethod(method).Invoke(null, args);
+		}
+
+		/// <summary>The device's network: reachable over the local network, or not at all.</summary>
+		public void Online(bool online)
+		{
+			Type reachability = _stubs.GetType("UnityEngine.NetworkReachability");
+			_stubs.GetType("UnityEngine.Application").GetProperty("internetReachability").SetValue(null, Enum.Parse(reachability, online ? "ReachableViaLocalAreaNetwork" : "NotReachable"));
+		}
+
+		/// <summary>Collects the game's log lines from now on.</summary>
+		public StringWriter Log()
+		{
+			StringWriter log = new StringWriter();
+			Type debug = _stubs.GetType("UnityEngine.Debug");
+			debug.GetField("Output").SetValue(null, log);
+			debug.GetField("Verbose").SetValue(null, true);
+			return log;
 		}
 
 		public dynamic Interface { get { return Static("Interface", "Instance"); } }
