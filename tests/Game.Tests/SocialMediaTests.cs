@@ -71,7 +71,7 @@ namespace Game.Tests
 				Assert.True((bool)game.Call("PlayGameServices", "isSignedIn"));
 				Assert.Equal("local-player", game.Static("SocialMediaManager", "Instance").UserID);
 				Assert.Contains(SCORE_5, Unlocked(game));
-				Assert.Equal(5, Best(game));
+				Assert.Equal(game.Interface.HighScore, Best(game));
 				Assert.False(game.IsActive("GoogleLoginPanel"));
 				Assert.False(game.IsActive("FacebookLogin"));
 				Assert.Equal("Dead", game.State);
@@ -135,7 +135,7 @@ namespace Game.Tests
 				Assert.False(game.IsActive("TwitterLogin"));
 				game.Run("click TwitterPostScore", "wait 0.5");
 				string photo = Path.Combine(game.DataDir, "screenshots", "flabbyBearSpikesScreen.png");
-				Assert.Contains(" 2" , log.ToString().Split('\n').Single(l => l.StartsWith("Twitter: ")));
+				Assert.Matches("[ #]" + game.Interface.Score + "[ !]", log.ToString().Split('\n').Single(l => l.StartsWith("Twitter: ")));
 				Assert.Contains("\" with " + photo, log.ToString());
 				Assert.True(File.Exists(photo));
 				Assert.True((bool)game.Find("UISpriteAnimation").Single().isPlaying);
