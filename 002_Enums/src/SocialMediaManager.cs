@@ -779,8 +779,8 @@ public class SocialMediaManager : MonoBehaviour {
             yield return null;
         }
 
-		//Clear the Frenemies list in case it's still populated from earlier
-        GoogleLeaderboard.Instance.Frenemies.Clear();
+		//A new Frenemies list for each load, so two loads at once don't fill the same one
+        List<Frenemy> frenemies = GoogleLeaderboard.Instance.Frenemies = new List<Frenemy>();
         //Add the scores into a dictionary by Rank
         Dictionary<int, GPGScore> scoresByRank = new Dictionary<int, GPGScore>();
         foreach (GPGScore score in scores)
@@ -815,9 +815,9 @@ public class SocialMediaManager : MonoBehaviour {
 					profilePic.LoadImageIntoTexture(tempFrenemy.profilePic as Texture2D);				
 				}
 			}
-			GoogleLeaderboard.Instance.Frenemies.Add(tempFrenemy);
+			frenemies.Add(tempFrenemy);
 		}
-		GoogleLeaderboard.Instance.RefreshFrenemies(GoogleLeaderboard.Instance.Frenemies);
+		GoogleLeaderboard.Instance.RefreshFrenemies(frenemies);
         
 	}
 

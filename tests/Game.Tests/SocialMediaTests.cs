@@ -216,6 +216,19 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void TheBoardsLoadAtSignInAndTheTabsLoadFillTheRowsOnce()
+		{
+			using (GameSession game = Start())
+			{
+				Run(game, 1);
+				game.Run("click GoogleLogin", "click FBGoogleLeaderboard", "wait 0.5");
+				string look = game.Look();
+				Assert.Contains("text Row1 Score: " + game.Interface.HighScore, look);
+				Assert.DoesNotContain("Row2", look);
+			}
+		}
+
 		[Theory]
 		[InlineData(80, 80, 80)]
 		[InlineData(5, 12, 12)]
