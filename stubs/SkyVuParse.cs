@@ -71,7 +71,6 @@ namespace SkyVuParse
 			if (playerData != null && playerData.Data != null)
 			{
 				record.Data = playerData.Data;
-				record.UpdatedAt = DateTime.UtcNow;
 			}
 
 			List<ServerStore.RunRecord> sent = new List<ServerStore.RunRecord>();
@@ -202,7 +201,6 @@ namespace SkyVuParse
 			public string ObjectId { get; set; }
 			public string OwnerId { get; set; }
 			public DateTime CreatedAt { get; set; }
-			public DateTime UpdatedAt { get; set; }
 			public string Data { get; set; }
 
 			public PlayerData ToPlayerData()
@@ -268,7 +266,7 @@ namespace SkyVuParse
 				record = Players.FirstOrDefault(p => p.OwnerId == user.ObjectId);
 			if (record == null)
 			{
-				record = new PlayerRecord { ObjectId = ParseObject.NewObjectId(), OwnerId = user.ObjectId, CreatedAt = DateTime.UtcNow, UpdatedAt = DateTime.UtcNow };
+				record = new PlayerRecord { ObjectId = ParseObject.NewObjectId(), OwnerId = user.ObjectId, CreatedAt = DateTime.UtcNow };
 				Players.Add(record);
 			}
 			return record;

@@ -182,10 +182,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		get { return currentClip; }
 	}
 
-	public bool Playing
-	{
-		get { return playing; }
-	}
 
 	public int CurrentFrame
 	{

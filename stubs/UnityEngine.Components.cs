@@ -8,33 +8,19 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
-
 	public class Material : Object
 	{
-		public Color color = Color.white;
 		public int renderQueue = 3000;
-		public Shader shader;
 		public Texture mainTexture;
-		public Material() { }
-		public Material(Material source) { color = source.color; renderQueue = source.renderQueue; shader = source.shader; mainTexture = source.mainTexture; }
-		public Material(Shader shader) { this.shader = shader; }
-		public void SetColor(string property, Color c) { color = c; }
-		public Color GetColor(string property) { return color; }
 	}
 
 	public class Texture : Object
 	{
 		public int width, height;
 		public FilterMode filterMode;
-		public TextureWrapMode wrapMode;
 	}
 
 	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public class Texture2D : Texture
@@ -49,8 +35,6 @@ namespace UnityEngine
 		}
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = c; }
 		public Color GetPixel(int x, int y) { return x >= 0 && y >= 0 && x < width && y < height ? _pixels[y * width + x] : Color.clear; }
-		public void SetPixels(Color[] colors) { Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length)); }
-		public Color[] GetPixels() { return (Color[])_pixels.Clone(); }
 		// Nothing is rendered, so the screen reads as black.
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
@@ -59,8 +43,6 @@ namespace UnityEngine
 		}
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { ReadPixels(source, destX, destY); }
 		public void Apply() { }
-		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-		public void Resize(int w, int h) { width = w; height = h; _pixels = new Color[w * h]; }
 
 		/// <summary>A real PNG of the pixels (RGBA, rows from the top).</summary>
 		public byte[] EncodeToPNG()
@@ -115,21 +97,16 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh mesh = new Mesh();
-		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
 		public Material material = new Material();
 		/// <summary>Size of the drawn art in local units (blank placeholder art is one unit square).</summary>
 		public Vector3 size = Vector3.one;
 		internal bool _visible;
 
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get { return new[] { material }; } }
 		public bool isVisible { get { return _visible; } }
 		public Bounds bounds
 		{
@@ -166,17 +143,12 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer { }
-	public class SpriteRenderer : Renderer { public Color color = Color.white; }
 
 	public class Camera : Behaviour
 	{
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public float fieldOfView = 60f;
 		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor = Color.black;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
 
 		public static Camera main
 		{
@@ -193,12 +165,8 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>(); } }
 
 		public float aspect { get { return (float)Screen.width / Screen.height; } set { } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
-		public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
 
 		internal Bounds ViewBounds
 		{
@@ -217,8 +185,6 @@ namespace UnityEngine
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z)); }
 		public Vector3 WorldToScreenPoint(Vector3 w) { Vector3 v = WorldToViewportPoint(w); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
-		public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-		public void Render() { }
 	}
 
 	public class AudioClip : Object
@@ -229,7 +195,6 @@ namespace UnityEngine
 	public class AudioListener : Behaviour
 	{
 		public static float volume = 1f;
-		public static bool pause;
 	}
 
 	public class AudioSource : Behaviour
@@ -239,10 +204,6 @@ namespace UnityEngine
 
 		public AudioClip clip;
 		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
-		public float volume = 1f;
-		public float pitch = 1f;
 		private float _startedAt = -1f;
 		private bool _paused;
 
@@ -250,16 +211,10 @@ namespace UnityEngine
 		{
 			get { return _startedAt >= 0 && !_paused && clip != null && (loop || Time.time - _startedAt < clip.length); }
 		}
-		public float time { get { return _startedAt < 0 ? 0 : Time.time - _startedAt; } set { } }
 
 		public void Play() { if (clip == null) return; _startedAt = Time.time; _paused = false; Played.Add(clip.name); }
-		public void Play(ulong delay) { Play(); }
 		public void Stop() { _startedAt = -1f; _paused = false; }
 		public void Pause() { _paused = true; }
-		public void UnPause() { _paused = false; }
-		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) Played.Add(c.name); }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position) { if (c != null) Played.Add(c.name); }
 	}
 
 	public class ParticleSystem : Component
@@ -270,48 +225,16 @@ namespace UnityEngine
 		public float startSize = 1f;
 		public float startSpeed = 1f;
 		public float duration = 1f;
-		public bool loop;
-		public bool playOnAwake;
 		public int particleCount;
 		private float _startedAt = -1f;
 
-		public bool isPlaying { get { return _startedAt >= 0 && (loop || Time.time - _startedAt < duration + startLifetime); } }
-		public bool isStopped { get { return !isPlaying; } }
+		public bool isPlaying { get { return _startedAt >= 0 && Time.time - _startedAt < duration + startLifetime; } }
 		public void Play() { _startedAt = Time.time; }
-		public void Play(bool withChildren) { Play(); }
 		public void Stop() { _startedAt = -1f; }
-		public void Stop(bool withChildren) { Stop(); }
-		public void Pause() { }
-		public void Clear() { particleCount = 0; }
 		public void Emit(int count) { particleCount += count; }
 	}
 
-	public class AnimationState
-	{
-		public string name;
-		public float speed = 1f, time, length = 1f;
-		public bool enabled;
-		public WrapMode wrapMode;
-	}
-
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-
-	public class Animation : Behaviour
-	{
-		public AnimationClip clip;
-		public bool playAutomatically = true;
-		public WrapMode wrapMode;
-		private string _playing;
-		private float _startedAt;
-		public bool isPlaying { get { return _playing != null && Time.time - _startedAt < 1f; } }
-		public bool IsPlaying(string name) { return isPlaying && _playing == name; }
-		public bool Play() { return Play(clip != null ? clip.name : ""); }
-		public bool Play(string name) { _playing = name; _startedAt = Time.time; return true; }
-		public void Stop() { _playing = null; }
-		public AnimationState this[string name] { get { return new AnimationState { name = name }; } }
-	}
-
-	public class AnimationClip : Object { public float length = 1f; }
+	public class Animation : Behaviour { }
 
 	public class Collider : Component
 	{

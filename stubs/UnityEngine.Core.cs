@@ -20,8 +20,6 @@ namespace UnityEngine
 		public static float timeSinceLevelLoad { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float unscaledTime { get { return realtimeSinceStartup; } }
 	}
 
 	public static class Debug
@@ -32,7 +30,6 @@ namespace UnityEngine
 
 		public static void Log(object message) { if (Verbose) Output.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { if (Verbose) Output.WriteLine("Warning: " + message); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
@@ -43,8 +40,6 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 a, Vector3 b, Color c, float d) { }
 		public static void DrawRay(Vector3 a, Vector3 b) { }
 		public static void DrawRay(Vector3 a, Vector3 b, Color c) { }
-		public static void Break() { }
-		public static bool isDebugBuild { get { return false; } }
 	}
 
 	public static class PlayerPrefs
@@ -90,11 +85,8 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.String ? e.GetString() : def;
 		}
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { _dirty |= Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); _dirty = true; }
 		public static void Save() { _dirty = true; Flush(); }
 
 		internal static void Flush()
@@ -106,7 +98,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
@@ -121,24 +112,16 @@ namespace UnityEngine
 				return dir;
 			}
 		}
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static string version { get { return "1.0"; } }
-		public static int targetFrameRate { get; set; } = 60;
-		public static bool runInBackground { get; set; }
 		/// <summary>The stand-in has no network: the game sees a local network unless the host says otherwise.</summary>
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static int loadedLevel { get { return Engine.LoadedLevel; } }
-		public static string loadedLevelName { get { return Engine.LoadedLevelName; } }
 		public static readonly List<string> OpenedUrls = new List<string>();
 
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
 		public static void LoadLevel(int index) { Engine.RequestLoad(index); }
 		public static void Quit() { PlayerPrefs.Flush(); Engine.QuitRequested = true; }
 		public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
-		public static void CaptureScreenshot(string file) { }
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
@@ -150,7 +133,6 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -158,49 +140,33 @@ namespace UnityEngine
 	public static class Input
 	{
 		private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
-		private static bool _mouseDown, _mouseHeld, _mouseUp;
-		public static Vector3 mousePosition { get; set; } = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-		public static bool multiTouchEnabled { get; set; }
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int i) { throw new ArgumentOutOfRangeException("i"); }
+		private static bool _mouseDown, _mouseHeld;
 
 		public static bool GetMouseButtonDown(int b) { return b == 0 && _mouseDown; }
 		public static bool GetMouseButton(int b) { return b == 0 && _mouseHeld; }
-		public static bool GetMouseButtonUp(int b) { return b == 0 && _mouseUp; }
 		public static bool GetKeyDown(KeyCode k) { return _keysDown.Contains(k); }
-		public static bool GetKey(KeyCode k) { return _keysDown.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return false; }
-		public static bool anyKeyDown { get { return _mouseDown || _keysDown.Count > 0; } }
 
 		/// <summary>Host: the touch goes down this frame and stays held.</summary>
 		public static void PressMouse() { _mouseDown = true; _mouseHeld = true; }
 		/// <summary>Host: the touch is lifted this frame.</summary>
-		public static void ReleaseMouse() { _mouseHeld = false; _mouseUp = true; }
+		public static void ReleaseMouse() { _mouseHeld = false; }
 		/// <summary>Host: a key goes down this frame.</summary>
 		public static void PressKey(KeyCode k) { _keysDown.Add(k); }
 
-		internal static void EndFrame() { _mouseDown = false; _mouseUp = false; _keysDown.Clear(); }
+		internal static void EndFrame() { _mouseDown = false; _keysDown.Clear(); }
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
 	public static class Screen
 	{
 		public static int width { get; set; } = 1280;
 		public static int height { get; set; } = 720;
-		public static float dpi { get { return 320f; } }
-		public static int sleepTimeout { get; set; }
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	public static class SystemInfo
 	{
 		public static string operatingSystem { get { return "Android OS (stand-in)"; } }
-		public static string deviceUniqueIdentifier { get { return "local-device"; } }
-		public static string deviceModel { get { return "stand-in"; } }
 	}
 
 	public static class Handheld
@@ -255,10 +221,8 @@ namespace UnityEngine
 	{
 		public string url;
 		public WWW(string url) { this.url = url; }
-		public bool isDone { get { return true; } }
 		public string error { get { return "no network in the stand-in"; } }
 		public string text { get { return ""; } }
-		public byte[] bytes { get { return new byte[0]; } }
 		public Texture2D texture { get { return new Texture2D(1, 1); } }
 		public void LoadImageIntoTexture(Texture2D tex) { }
 	}

@@ -6,13 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode2D { Force, Impulse }
-	public enum RigidbodyInterpolation2D { None, Interpolate, Extrapolate }
-	public enum RigidbodySleepMode2D { NeverSleep, StartAwake, StartAsleep }
-	public enum CollisionDetectionMode2D { None, Continuous }
-
-	public class PhysicsMaterial2D : Object { public float friction = 0.4f, bounciness; }
-
 	public class Rigidbody2D : Component
 	{
 		public Vector2 velocity;
@@ -23,43 +16,24 @@ namespace UnityEngine
 		public float gravityScale = 1f;
 		public bool isKinematic;
 		public bool fixedAngle;
-		public RigidbodyInterpolation2D interpolation;
-		public RigidbodySleepMode2D sleepMode = RigidbodySleepMode2D.StartAwake;
-		public CollisionDetectionMode2D collisionDetectionMode;
 		internal Vector2 _force;
 		internal float _torque;
 
-		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
-		public float rotation { get { return transform.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0, 0, value); } }
-		public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
-		public void AddForce(Vector2 force, ForceMode2D mode)
+		public void AddForce(Vector2 force) { _force += force; }
+		public void AddForceAtPosition(Vector2 force, Vector2 at)
 		{
-			if (mode == ForceMode2D.Impulse) velocity += force / mass; else _force += force;
+			AddForce(force);
+			Vector2 r = at - (Vector2)transform.position;
+			AddTorque(r.x * force.y - r.y * force.x);
 		}
-		public void AddForceAtPosition(Vector2 force, Vector2 at) { AddForceAtPosition(force, at, ForceMode2D.Force); }
-		public void AddForceAtPosition(Vector2 force, Vector2 at, ForceMode2D mode)
-		{
-			AddForce(force, mode);
-			Vector2 r = at - position;
-			AddTorque(r.x * force.y - r.y * force.x, mode);
-		}
-		public void AddTorque(float torque) { AddTorque(torque, ForceMode2D.Force); }
-		public void AddTorque(float torque, ForceMode2D mode)
-		{
-			if (mode == ForceMode2D.Impulse) angularVelocity += torque / mass * Mathf.Rad2Deg; else _torque += torque;
-		}
-		public void MovePosition(Vector2 p) { position = p; }
+		public void AddTorque(float torque) { _torque += torque; }
 		public void WakeUp() { }
-		public void Sleep() { }
-		public bool IsSleeping() { return false; }
-		public bool IsAwake() { return true; }
 	}
 
 	public class Collider2D : Behaviour
 	{
 		public bool isTrigger;
 		public Vector2 offset;
-		public PhysicsMaterial2D sharedMaterial;
 		public Vector2 center { get { return offset; } set { offset = value; } }
 		public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 		internal virtual Vector2 LocalSize { get { return Vector2.one; } }
@@ -80,11 +54,6 @@ namespace UnityEngine
 		internal override Vector2 LocalSize { get { return size; } }
 	}
 
-	public class CircleCollider2D : Collider2D
-	{
-		public float radius = 0.5f;
-		internal override Vector2 LocalSize { get { return new Vector2(radius * 2, radius * 2); } }
-	}
 
 	public struct ContactPoint2D
 	{

@@ -8,14 +8,6 @@ namespace Game.Tests
 	/// <summary>Ads, free gems and analytics, each from a start with the host's commands.</summary>
 	public class AdsTests
 	{
-		// a start whose tutorial run is done; the prefs are those of an earlier start
-		private static GameSession StartWith(string prefs = "")
-		{
-			string dir = Directory.CreateTempSubdirectory("game-test").FullName;
-			File.WriteAllText(Path.Combine(dir, "prefs.json"), "{\"totalRuns\": 1" + prefs + "}");
-			return new GameSession(dir);
-		}
-
 		// resumed three times, the daily reward of today collected
 		private static string Resumed(string prefs = "")
 		{
@@ -49,7 +41,7 @@ namespace Game.Tests
 		[Fact]
 		public void AWatchedUnityAdAddsFiveToElevenGems()
 		{
-			using (GameSession game = StartWith())
+			using (GameSession game = GameSession.AfterRuns())
 			{
 				game.Run("click UnityAdsButton");
 				Assert.InRange((int)game.Interface.GemScore, 5, 11);
@@ -60,7 +52,7 @@ namespace Game.Tests
 		[Fact]
 		public void ASkippedUnityAdOrNoAdOfflineAddsNoGems()
 		{
-			using (GameSession game = StartWith())
+			using (GameSession game = GameSession.AfterRuns())
 			{
 				SetStatic(game, "UnityEngine.Advertisements.Advertisement", "PlayerResult", "Skipped");
 				Assert.Contains("label BottomLabel: You skipped the Ad", game.Run("click UnityAdsButton", "look"));
@@ -73,7 +65,7 @@ namespace Game.Tests
 		[Fact]
 		public void TapjoyConnectsAddsARiseInItsBalanceAndShowsTheAfterRunVideoOnTheCountedRuns()
 		{
-			using (GameSession game = StartWith())
+			using (GameSession game = GameSession.AfterRuns())
 			{
 				StringWriter log = CaptureLog(game);
 				Assert.True((bool)game.Static("TapjoyUnity.Tapjoy", "IsConnected"));
@@ -96,7 +88,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheEndRunVideoIsFetchedAndShownAfterThePreAdPopupAndTheNativeAdOnTheCountedRuns()
 		{
-			using (GameSession game = StartWith(Resumed()))
+			using (GameSession game = GameSession.AfterRuns(Resumed()))
 			{
 				StringWriter log = CaptureLog(game);
 				game.Interface.NumOfRunsWithoutVideoAd = 29;
@@ -122,7 +114,7 @@ namespace Game.Tests
 		[Fact]
 		public void NoAdAfterAnIAPOrOfflineAndAtMostTwoVideosADay()
 		{
-			using (GameSession game = StartWith(Resumed(", \"CompletedIAP\": 1")))
+			using (GameSession game = GameSession.AfterRuns(Resumed(", \"CompletedIAP\": 1")))
 			{
 				StringWriter log = CaptureLog(game);
 				game.Interface.NumOfRunsWithoutVideoAd = 40;
@@ -130,7 +122,7 @@ namespace Game.Tests
 				DieAndTryAgain(game);
 				Assert.DoesNotContain("Ad End", log.ToString());
 			}
-			using (GameSession game = StartWith(Resumed()))
+			using (GameSession game = GameSession.AfterRuns(Resumed()))
 			{
 				StringWriter log = CaptureLog(game);
 				SetStatic(game, "UnityEngine.Application", "internetReachability", "NotReachable");
@@ -138,7 +130,7 @@ namespace Game.Tests
 				DieAndTryAgain(game);
 				Assert.DoesNotContain("Ad End", log.ToString());
 			}
-			using (GameSession game = StartWith(Resumed(", \"DailyVideoAdsShown\": 1")))
+			using (GameSession game = GameSession.AfterRuns(Resumed(", \"DailyVideoAdsShown\": 1")))
 			{
 				StringWriter log = CaptureLog(game);
 				game.Interface.NumOfRunsWithoutVideoAd = 40;
@@ -156,7 +148,7 @@ namespace Game.Tests
 		[Fact]
 		public void FreeGemsShowsAfterThreeResumesAndItsAdTimeoutClearsTheAdAfterEightSeconds()
 		{
-			using (GameSession game = StartWith(Resumed()))
+			using (GameSession game = GameSession.AfterRuns(Resumed()))
 			{
 				game.Run("click FreeGems");
 				dynamic ads = game.Static("SkyVuAdManager", "Instance");
@@ -171,7 +163,7 @@ namespace Game.Tests
 				SetStatic(game, "UnityEngine.Application", "internetReachability", "NotReachable");
 				Assert.Contains("popup: NoInternetPopup(Clone)", game.Run("click FreeGems", "look"));
 			}
-			using (GameSession game = StartWith(", \"NumResumes\": 2"))
+			using (GameSession game = GameSession.AfterRuns(", \"NumResumes\": 2"))
 			{
 				Assert.False(game.IsActive("FreeGems"));
 			}
@@ -180,7 +172,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnalyticsEventsAreWrittenWithTheirParameters()
 		{
-			using (GameSession game = StartWith())
+			using (GameSession game = GameSession.AfterRuns())
 			{
 				StringWriter log = CaptureLog(game);
 				DieAndTryAgain(game);

@@ -8,13 +8,6 @@ namespace Game.Tests
 	/// <summary>The daily reward card and the shopping, submit-run and leaderboard tutorials, from starts with the prefs of an earlier start.</summary>
 	public class DailyRewardAndTutorialsTests
 	{
-		private static GameSession StartWith(string prefs, string dir = null)
-		{
-			dir = dir ?? Directory.CreateTempSubdirectory("game-test").FullName;
-			File.WriteAllText(Path.Combine(dir, "prefs.json"), "{\"totalRuns\": 1" + prefs + "}");
-			return new GameSession(dir);
-		}
-
 		private static int Day(int daysAgo)
 		{
 			return DateTime.Today.AddDays(-daysAgo).DayOfYear;
@@ -23,7 +16,7 @@ namespace Game.Tests
 		// the prefs of a start yesterday that took its reward: the card's count began on a day of that number
 		private static GameSession CardWith(int startDate, int daysPlayed, string prefs = "")
 		{
-			GameSession game = StartWith(", \"Today\": " + Day(1) + ", \"LastDate\": " + Day(1) + ", \"StartDate\": " + startDate + ", \"ConsecutiveDaysPlayed\": " + daysPlayed + ", \"CollectedDailyReward\": 1" + prefs);
+			GameSession game = GameSession.AfterRuns(", \"Today\": " + Day(1) + ", \"LastDate\": " + Day(1) + ", \"StartDate\": " + startDate + ", \"ConsecutiveDaysPlayed\": " + daysPlayed + ", \"CollectedDailyReward\": 1" + prefs);
 			game.Run("wait 2");
 			return game;
 		}
@@ -103,7 +96,7 @@ namespace Game.Tests
 		public void TheShoppingTutorialGivesGemsLeadsThroughBearASkinAndAThemeKeepsItsPhaseAndEndsInNew()
 		{
 			string dir;
-			using (GameSession game = StartWith(", \"CompletedShoppingTutorial\": 0"))
+			using (GameSession game = GameSession.AfterRuns(", \"CompletedShoppingTutorial\": 0"))
 			{
 				dir = game.DataDir;
 				Assert.Equal("ShoppingTutorial", game.State);
@@ -162,7 +155,7 @@ namespace Game.Tests
 		public void AfterTheSubmitTutorialTheLeaderboardTutorialsFiveStepsAdvanceAndItsDoneFlagIsKept()
 		{
 			string dir;
-			using (GameSession game = StartWith(", \"CompletedSubmitTutorial\": 1, \"LBTStatus\": 0"))
+			using (GameSession game = GameSession.AfterRuns(", \"CompletedSubmitTutorial\": 1, \"LBTStatus\": 0"))
 			{
 				dir = game.DataDir;
 				Assert.Equal("LeaderboardTutorial", game.State);

@@ -53,6 +53,14 @@ namespace Game.Tests
 			File.WriteAllText(path, prefs.ToJsonString());
 		}
 
+		/// <summary>A start whose earlier runs are done, so its run is a whole run; prefs as an earlier start left them.</summary>
+		public static GameSession AfterRuns(string prefs = "", int seed = 1, string dir = null)
+		{
+			dir = dir ?? Directory.CreateTempSubdirectory("game-test").FullName;
+			File.WriteAllText(Path.Combine(dir, "prefs.json"), "{\"totalRuns\": 1" + prefs + "}");
+			return new GameSession(dir, seed);
+		}
+
 		private object Program(string method, params object[] args)
 		{
 			return _game.GetType("Program").GetMethod(method).Invoke(null, args);

@@ -7,14 +7,6 @@ namespace Game.Tests
 	/// <summary>The rules that the run rests on, each from a fresh start.</summary>
 	public class RuleTests
 	{
-		// a start whose earlier runs are done, so the run is a whole run that begins with a jump
-		private static GameSession StartAfterRuns(string prefs = "")
-		{
-			string dir = Directory.CreateTempSubdirectory("game-test").FullName;
-			File.WriteAllText(Path.Combine(dir, "prefs.json"), "{\"totalRuns\": 1" + prefs + "}");
-			return new GameSession(dir);
-		}
-
 		private static int Jumps(GameSession game)
 		{
 			return (int)game.Static("LifetimeStatsManager", "MyStats").TotalJumps;
@@ -23,7 +15,7 @@ namespace Game.Tests
 		[Fact]
 		public void ATapIsKeptForATenthOfASecondBeforeLanding()
 		{
-			using (GameSession game = StartAfterRuns())
+			using (GameSession game = GameSession.AfterRuns())
 			{
 				game.Run("click StartCollider");
 				Assert.Equal(1, Jumps(game));
@@ -40,7 +32,7 @@ namespace Game.Tests
 		[Fact]
 		public void PointsInOneJumpClimbTheComboLevelsAndLandingResetsThem()
 		{
-			using (GameSession game = StartAfterRuns())
+			using (GameSession game = GameSession.AfterRuns())
 			{
 				game.Run("click StartCollider", "wait 1");
 				Assert.Equal(new[] { 1, 2, 3, 3 }, Enumerable.Range(0, 4).Select(i => (int)game.Goat.AwardPoint().Level));
@@ -53,7 +45,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheHighScoreIsKeptUnlessARunBeatsIt()
 		{
-			using (GameSession game = StartAfterRuns(", \"Highscore\": 500"))
+			using (GameSession game = GameSession.AfterRuns(", \"Highscore\": 500"))
 			{
 				game.Run("click StartCollider");
 				game.Play(60);

@@ -17,12 +17,11 @@ namespace Game.Tests
 		private static GameSession Start(string prefs = "", string playGames = null)
 		{
 			string dir = Directory.CreateTempSubdirectory("game-test").FullName;
-			File.WriteAllText(Path.Combine(dir, "prefs.json"), "{\"totalRuns\": 1" + prefs + "}");
 			if (playGames != null)
 			{
 				File.WriteAllText(Path.Combine(dir, "playgames.json"), playGames);
 			}
-			return new GameSession(dir);
+			return GameSession.AfterRuns(prefs, dir: dir);
 		}
 
 		private static string Board(long best)

@@ -8,13 +8,6 @@ namespace Game.Tests
 	/// <summary>The store, the power-ups and the gem packs, from starts after an earlier run, through the host's commands.</summary>
 	public class StoreTests
 	{
-		private static GameSession StartWith(string prefs, string dir = null)
-		{
-			dir = dir ?? Directory.CreateTempSubdirectory("game-test").FullName;
-			File.WriteAllText(Path.Combine(dir, "prefs.json"), "{\"totalRuns\": 1" + prefs + "}");
-			return new GameSession(dir);
-		}
-
 		private static int Amount(GameSession game, string id)
 		{
 			return (int)game.Static("UnlockManager", "Instance").GetUnlockable(id).Amount;
@@ -28,7 +21,7 @@ namespace Game.Tests
 		// equips one owned power-up in the store and starts the run with it
 		private static GameSession RunWith(string kind, int seed = 1)
 		{
-			GameSession game = StartWith(", \"Amount:Powerup_" + kind + "\": 1");
+			GameSession game = GameSession.AfterRuns(", \"Amount:Powerup_" + kind + "\": 1");
 			game.Run("click Powerups", "click Equip_Powerup_" + kind, "click CloseStore", "click StartCollider");
 			Assert.Equal(kind, PowerUp(game));
 			return game;
@@ -38,7 +31,7 @@ namespace Game.Tests
 		public void BuyingWithGemsTakesTheTotalAndKeepsTheAmountAfterARestartButNotWithTooFewGems()
 		{
 			string dir;
-			using (GameSession game = StartWith(", \"GemScore\": 1000"))
+			using (GameSession game = GameSession.AfterRuns(", \"GemScore\": 1000"))
 			{
 				dir = game.DataDir;
 				game.Run("click Powerups", "click Buy_Powerup_Bear", "click Plus");
@@ -65,7 +58,7 @@ namespace Game.Tests
 		[Fact]
 		public void BuyingASkinUnlocksItOnceAndHidesItsBuyButtons()
 		{
-			using (GameSession game = StartWith(", \"GemScore\": 1500"))
+			using (GameSession game = GameSession.AfterRuns(", \"GemScore\": 1500"))
 			{
 				game.Run("click Skins", "click Buy_PlayerSkin_Elsa");
 				Assert.DoesNotContain("button: Plus", game.Look());
@@ -81,7 +74,7 @@ namespace Game.Tests
 		public void AnEquippedSkinAndPowerUpAreCurrentTheSkinIsSavedOnCloseAndTheNextRunHasThem()
 		{
 			string dir;
-			using (GameSession game = StartWith(", \"Unlock:PlayerSkin_JackBrown\": 1, \"Amount:Powerup_Maxy\": 1"))
+			using (GameSession game = GameSession.AfterRuns(", \"Unlock:PlayerSkin_JackBrown\": 1, \"Amount:Powerup_Maxy\": 1"))
 			{
 				dir = game.DataDir;
 				game.Run("click Skins", "click Equip_PlayerSkin_JackBrown", "click Powerups", "click Equip_Powerup_Maxy", "click CloseStore");
@@ -101,7 +94,7 @@ namespace Game.Tests
 		[Fact]
 		public void ASkinNotOwnedIsOnlyShownAndAPowerUpWithNoneLeftCannotBeChosen()
 		{
-			using (GameSession game = StartWith(""))
+			using (GameSession game = GameSession.AfterRuns(""))
 			{
 				game.Run("click Skins", "click Equip_PlayerSkin_Elsa");
 				Assert.Equal("Elsa", (string)game.Goat.Components.goatAnimator.Library.name);
@@ -225,7 +218,7 @@ namespace Game.Tests
 		[Fact]
 		public void APowerSuitBoughtWithGemsPutsOnBearAndWithNoSuitTheMenuOpens()
 		{
-			using (GameSession game = StartWith(", \"GemScore\": 150"))
+			using (GameSession game = GameSession.AfterRuns(", \"GemScore\": 150"))
 			{
 				game.Run("click ShoppingCart", "click BuySuit", "click BuySuit");
 				Assert.Equal(50, (int)game.Interface.GemScore);
@@ -235,7 +228,7 @@ namespace Game.Tests
 				Assert.Equal(0, (int)game.Interface.PowerSuitCount);
 				Assert.False(game.IsActive("PowerUpMenu"));
 			}
-			using (GameSession game = StartWith(""))
+			using (GameSession game = GameSession.AfterRuns(""))
 			{
 				game.Run("click PowerSuit");
 				Assert.Equal("None", PowerUp(game));
@@ -246,7 +239,7 @@ namespace Game.Tests
 		[Fact]
 		public void AGemPackIsRefusedByBillingAndTheGameGoesOn()
 		{
-			using (GameSession game = StartWith(", \"GemScore\": 10"))
+			using (GameSession game = GameSession.AfterRuns(", \"GemScore\": 10"))
 			{
 				string look = game.Run("click GemsButton", "look");
 				Assert.Contains("popup: GemPacks", look);

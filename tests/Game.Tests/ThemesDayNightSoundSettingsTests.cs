@@ -9,14 +9,6 @@ namespace Game.Tests
 	/// <summary>Level themes, day and night, the run's events, sound and settings, each from a fresh start.</summary>
 	public class ThemesDayNightSoundSettingsTests
 	{
-		// a start whose earlier runs are done, so a click on the start begins a whole run
-		private static GameSession Start(string prefs = "", int seed = 1)
-		{
-			string dir = Directory.CreateTempSubdirectory("game-test").FullName;
-			File.WriteAllText(Path.Combine(dir, "prefs.json"), "{\"totalRuns\": 1" + prefs + "}");
-			return new GameSession(dir, seed);
-		}
-
 		private static void PlayUntil(GameSession game, Func<bool> done)
 		{
 			for (int i = 0; i < 600 && !done() && !(bool)game.Goat.IsDead; i++)
@@ -41,7 +33,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheEquippedThemeSkinsTheRunsBlocksAndSpikesAndPlaysItsMusic()
 		{
-			using (GameSession game = Start(", \"CurrentLevelSkin\": \"Jungle\""))
+			using (GameSession game = GameSession.AfterRuns(", \"CurrentLevelSkin\": \"Jungle\""))
 			{
 				game.Run("click StartCollider", "wait 1");
 				Assert.Contains("looping: Music_Jungle", game.Look());
@@ -61,7 +53,7 @@ namespace Game.Tests
 		{
 			foreach (int seed in new[] { 38, 24, 37 })
 			{
-				GameSession game = Start(seed: seed);
+				GameSession game = GameSession.AfterRuns(seed: seed);
 				((object)game.Goat).GetType().BaseType.BaseType.Assembly.GetType("PlayGameServices").GetMethod("authenticate").Invoke(null, null);
 				game.Run("click StartCollider");
 				dynamic day = game.Static("DayTimeTracker", "Instance");
@@ -124,7 +116,7 @@ namespace Game.Tests
 		[Fact]
 		public void ARunPastTheHighScoreDrawsItsLineCatchesFireAt20AndBackdropsPassTheCamera()
 		{
-			using (GameSession game = Start(", \"Highscore\": 5", seed: 38))
+			using (GameSession game = GameSession.AfterRuns(", \"Highscore\": 5", seed: 38))
 			{
 				game.Run("click StartCollider");
 				PlayUntil(game, () => game.Interface.Score >= 5);
@@ -152,7 +144,7 @@ namespace Game.Tests
 		[Fact]
 		public void AFirstRunSetsNoHighScoreLine()
 		{
-			using (GameSession game = Start(seed: 38))
+			using (GameSession game = GameSession.AfterRuns(seed: 38))
 			{
 				game.Run("click StartCollider");
 				PlayUntil(game, () => game.Interface.Score >= 3);
@@ -163,7 +155,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheThemesMusicPlaysInARunAndStopsAtDeathAndTheSkinsSoundsPlay()
 		{
-			using (GameSession game = Start())
+			using (GameSession game = GameSession.AfterRuns())
 			{
 				game.Run("click StartCollider", "wait 0.5");
 				Assert.Contains("looping: Music_Frozen", game.Look());
@@ -197,7 +189,7 @@ namespace Game.Tests
 		public void TheSettingsSlideOutAndTheirMusicAndVibrateTogglesAreKeptAfterARestart()
 		{
 			string dir;
-			using (GameSession game = Start())
+			using (GameSession game = GameSession.AfterRuns())
 			{
 				dir = game.DataDir;
 				dynamic music = game.Find("MusicToggle").Single();
@@ -234,7 +226,7 @@ namespace Game.Tests
 		[Fact]
 		public void ExplosionBayTakesTheFirstSpikeAway()
 		{
-			using (GameSession game = Start(", \"CurrentLevelSkin\": \"ExplosionBay\""))
+			using (GameSession game = GameSession.AfterRuns(", \"CurrentLevelSkin\": \"ExplosionBay\""))
 			{
 				game.Run("click StartCollider", "wait 2");
 				Assert.True(game.GoatX > 20f);
