@@ -113,8 +113,8 @@ namespace UnityEngine
 			}
 		}
 		public static string version { get { return "1.0"; } }
-		/// <summary>The stand-in has no network: the game sees a local network unless the host says otherwise.</summary>
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		/// <summary>The stand-in has no network: the game sees a local network unless the setting GAME_OFFLINE=1 or the host says otherwise.</summary>
+		public static NetworkReachability internetReachability { get; set; } = Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static int loadedLevel { get { return Engine.LoadedLevel; } }
 		public static readonly List<string> OpenedUrls = new List<string>();
 

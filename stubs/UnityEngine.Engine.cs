@@ -505,6 +505,16 @@ namespace UnityEngine
 			if (_pendingScene != null) LoadScene(_pendingScene);
 		}
 
+		/// <summary>The app loses the screen to another (the home key, a store dialog) and has it back a frame later, as Android tells Unity.</summary>
+		public static void Leave()
+		{
+			Broadcast("OnApplicationFocus", false);
+			Broadcast("OnApplicationPause", true);
+			Step();
+			Broadcast("OnApplicationPause", false);
+			Broadcast("OnApplicationFocus", true);
+		}
+
 		/// <summary>Ends the program as the engine would: OnApplicationQuit, then every object is destroyed.</summary>
 		public static void Quit()
 		{

@@ -10,7 +10,7 @@ using UnityEngine;
 
 public static class Program
 {
-	public const string USAGE = "commands: tap | hold S | wait S | click NAME | type TEXT | back | look | quit";
+	public const string USAGE = "commands: tap | hold S | wait S | click NAME | type TEXT | back | leave | look | quit";
 
 	public static int Main(string[] args)
 	{
@@ -78,6 +78,10 @@ public static class Program
 				return TypeText(argument);
 			case "back":
 				Input.PressKey(KeyCode.Escape);
+				Engine.Step();
+				return string.Empty;
+			case "leave":
+				Engine.Leave();
 				Engine.Step();
 				return string.Empty;
 			case "look":
