@@ -1,5 +1,6 @@
 // Stand-in for the in-app billing manager (IAPManager). No store answers here: no product has a
-// price to show and no purchase goes through.
+// price to show and no purchase goes through. The purchase dialog takes the app's focus and gives
+// it back at once, as the store's own screen would.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -31,6 +32,7 @@ public class IAPManager
 	/// The purchase is not paid for, so it fails and nothing is granted.
 	public void PurchaseProduct(string productID)
 	{
+		Engine.Leave();
 		Debug.Log("Purchase of " + productID + " failed: payment is not available");
 	}
 }

@@ -502,18 +502,25 @@ namespace UnityEngine
 			Input.EndFrame();
 			ProcessDestroys();
 			PlayerPrefs.Flush();
+			if (_away)
+			{
+				_away = false;
+				Broadcast("OnApplicationPause", false);
+				Broadcast("OnApplicationFocus", true);
+			}
 			if (_pendingScene != null) LoadScene(_pendingScene);
 		}
 
-		/// <summary>The app loses the screen to another (the home key, a store dialog) and has it back a frame later, as Android tells Unity.</summary>
+		/// <summary>The app loses the screen to another (the home key, a store dialog) and has it back at the end of the next frame, as Android tells Unity.</summary>
 		public static void Leave()
 		{
 			Broadcast("OnApplicationFocus", false);
 			Broadcast("OnApplicationPause", true);
-			Step();
-			Broadcast("OnApplicationPause", false);
-			Broadcast("OnApplicationFocus", true);
+			_away = true;
 		}
+
+		// the app has left the screen and comes back at the end of this frame
+		private static bool _away;
 
 		/// <summary>Ends the program as the engine would: OnApplicationQuit, then every object is destroyed.</summary>
 		public static void Quit()

@@ -83,6 +83,7 @@ public static class Program
 			case "leave":
 				Engine.Leave();
 				Engine.Step();
+				Engine.Step();
 				return string.Empty;
 			case "look":
 				return Look();

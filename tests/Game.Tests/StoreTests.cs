@@ -237,6 +237,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ThePowerUpMenusPurchaseIsRefusedTheGameComesBackFromTheStoreDialogAndOfflineTellsSo()
+		{
+			using (GameSession game = GameSession.AfterRuns(", \"GemScore\": 10"))
+			{
+				StringWriter log = game.Log();
+				game.Run("click PowerSuit", "click IAPGoats");
+				Assert.Contains("Begin_Purchase", log.ToString());
+				Assert.Contains("Purchase of powersuit failed", log.ToString());
+				Assert.Equal("Hidden", game.State);
+				game.Run("wait 3");
+				Assert.Equal("New", game.State);
+				Assert.Equal(10, (int)game.Interface.GemScore);
+				Assert.Equal(0, (int)game.Interface.PowerSuitCount);
+				game.Run("click StartCollider");
+				Assert.Equal("InSession", game.State);
+			}
+			using (GameSession game = GameSession.AfterRuns(""))
+			{
+				game.Online(false);
+				Assert.Contains("popup: NoInternetPopup", game.Run("click PowerSuit", "click IAPGoats", "look"));
+			}
+		}
+
+		[Fact]
 		public void AGemPackIsRefusedByBillingAndTheGameGoesOn()
 		{
 			using (GameSession game = GameSession.AfterRuns(", \"GemScore\": 10"))
