@@ -2,7 +2,8 @@
 // types). authenticate signs the local player in; the scores submitted to each leaderboard (one
 // best a player) and the unlocked or incremented achievements are kept in a file in the data folder,
 // and score loads are answered from them, best first. Every call answers through the GPGManager
-// events on the next frame, as the plugin's messages from the service do.
+// events on the next frame, as the plugin's messages from the service do. The achievements and
+// leaderboard screens offer a SignOut button (PlayGamesScreen).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -254,11 +255,13 @@ public static class PlayGameServices
 		List<ScoreRecord> kept;
 		int count = Current.Scores.TryGetValue(leaderboardId, out kept) ? kept.Count : 0;
 		Debug.Log("Play Games: leaderboard " + leaderboardId + " (" + timeScope + "), " + count + " scores");
+		PlayGamesScreen.Show();
 	}
 
 	public static void showAchievements()
 	{
 		Debug.Log("Play Games: " + Current.Achievements.Values.Count(a => a.IsUnlocked) + " achievements unlocked");
+		PlayGamesScreen.Show();
 	}
 
 	public static void unlockAchievement(string achievementId, bool showsCompletionNotification)
@@ -335,5 +338,29 @@ internal sealed class GPGMessages : MonoBehaviour
 		{
 			answer();
 		}
+	}
+}
+
+/// The service's own achievements or leaderboard screen over the game: its button SignOut signs the
+/// player out and closes the screen.
+internal sealed class PlayGamesScreen : MonoBehaviour
+{
+	private static PlayGamesScreen _instance;
+
+	internal static void Show()
+	{
+		if (_instance != null) return;
+		GameObject go = new GameObject("PlayGamesScreen");
+		DontDestroyOnLoad(go);
+		_instance = go.AddComponent<PlayGamesScreen>();
+		GameObject signOut = new GameObject("SignOut", typeof(UIButton));
+		signOut.transform.parent = go.transform;
+		EventDelegate.Add(signOut.GetComponent<UIButton>().onClick, _instance.SignOut);
+	}
+
+	public void SignOut()
+	{
+		PlayGameServices.signOut();
+		Destroy(gameObject);
 	}
 }

@@ -170,6 +170,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LeavingTheAppThreeTimesBringsTheFreeGemsButtonAndTheNativeAdOnTheCountedRun()
+		{
+			using (GameSession game = GameSession.AfterRuns())
+			{
+				StringWriter log = CaptureLog(game);
+				game.Run("leave", "leave", "leave");
+				Assert.Equal(3, (int)game.Interface.NumOfResumes);
+				DieAndTryAgain(game);
+				Assert.True(game.IsActive("FreeGems"));
+				DieAndTryAgain(game);
+				DieAndTryAgain(game);
+				Assert.Contains("Ad EndRunFAA", log.ToString());
+			}
+		}
+
+		[Fact]
 		public void AnalyticsEventsAreWrittenWithTheirParameters()
 		{
 			using (GameSession game = GameSession.AfterRuns())

@@ -84,6 +84,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SignOutOnThePlayGamesScreenIsHeardAndClosesIt()
+		{
+			using (GameSession game = Start())
+			{
+				StringWriter log = game.Log();
+				game.Run("click AchievementsButton", "wait 0.2", "click SignOut", "wait 0.1");
+				Assert.Contains("Analytics event: Google_Log_Out", log.ToString());
+				Assert.False(game.IsActive("SignOut"));
+			}
+		}
+
+		[Fact]
+		public void GameOfflineStartsWithNoNetworkSoPlayBBShowsTheNoInternetPopup()
+		{
+			System.Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+			try
+			{
+				using (GameSession game = Start())
+				{
+					StringWriter log = game.Log();
+					game.Run("click PlayBB", "wait 0.1");
+					Assert.Contains("popup: NoInternetPopup(Clone)", game.Look());
+					Assert.DoesNotContain("OpenURL", log.ToString());
+				}
+			}
+			finally
+			{
+				System.Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+			}
+		}
+
+		[Fact]
 		public void ScoreAndGemHoardUnlockThroughPlayGamesAndTheAchievementsButtonSignsInToShowThem()
 		{
 			using (GameSession game = Start())
