@@ -116,7 +116,7 @@ public static class Program
 	public static string TypeText(string text)
 	{
 		UIInput input = Engine.AllObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<UIInput>())
-			.FirstOrDefault(i => i != null && (i.GetComponent<Collider>() == null || i.GetComponent<Collider>().enabled));
+			.FirstOrDefault(i => i != null && i.enabled && (i.GetComponent<Collider>() == null || i.GetComponent<Collider>().enabled));
 		if (input == null)
 		{
 			return "nothing takes text now";
@@ -147,7 +147,7 @@ public static class Program
 			UIPopup popup = go.GetComponent<UIPopup>();
 			if (popup != null && !(popup is UIItemsMenu)) text.AppendLine("popup: " + go.name);
 			UILabel label = go.GetComponent<UILabel>();
-			if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) text.AppendLine("label " + go.name + ": " + label.text.Replace("\n", " "));
+			if (label != null && label.enabled && (label.GetComponent<Renderer>() == null || label.GetComponent<Renderer>().enabled) && !string.IsNullOrEmpty(label.text)) text.AppendLine("label " + go.name + ": " + label.text.Replace("\n", " "));
 			UIInput input = go.GetComponent<UIInput>();
 			if (input != null) text.AppendLine("input " + go.name + ": " + input.value);
 			tk2dTextMesh mesh = go.GetComponent<tk2dTextMesh>();

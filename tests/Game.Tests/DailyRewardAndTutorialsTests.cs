@@ -163,6 +163,7 @@ namespace Game.Tests
 				Assert.Equal("LeaderboardTutorial", game.State);
 				game.Run("click LeaderboardArrow");
 				Assert.Contains("label SearchText: Find runs by name or by score.", game.Look());
+				Assert.Equal("nothing takes text now", game.Run("type goat"));
 				game.Run("click SearchNext", "click LeaderboardNext", "click SelectNext");
 				Assert.Contains("label PickTitle: Pick a run", game.Look());
 				game.Run("click PickNext");

@@ -16,6 +16,7 @@ namespace Game.Tests
 			{
 				dir = game.DataDir;
 				Assert.StartsWith("state: New  score: 0  gems: 0  high score: 0", game.Look());
+				Assert.DoesNotContain("label HighScore", game.Look());
 				game.Run("click StartCollider", "wait 2", "tap");
 				game.Play(30);
 				Assert.Equal("Dead", game.Goat.CurrentPlayerState.ToString());
