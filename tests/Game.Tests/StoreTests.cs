@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 namespace Game.Tests
@@ -52,6 +55,37 @@ namespace Game.Tests
 				string look = game.Run("click Powerups", "look");
 				Assert.Contains("gems: 500", look);
 				Assert.Contains("label Powerup_Bear_Amount: 2", look);
+			}
+		}
+
+		// the kinds of the store rows of one tab on the screen
+		private static string[] Rows(string look, string type)
+		{
+			return look.Split('\n').Where(line => line.StartsWith("button: Equip_" + type + "_")).Select(line => line.Trim().Substring(("button: Equip_" + type + "_").Length)).ToArray();
+		}
+
+		[Fact]
+		public void TheStoreSellsWhatHasTextsEachSkinSoldHasItsPowerUpsAndDayFiveGivesAPowerUpOfTheStore()
+		{
+			int yesterday = DateTime.Today.AddDays(-1).DayOfYear;
+			using (GameSession game = GameSession.AfterRuns(", \"Today\": " + yesterday + ", \"LastDate\": " + yesterday + ", \"StartDate\": " + DateTime.Today.AddDays(-4).DayOfYear + ", \"ConsecutiveDaysPlayed\": 4"))
+			{
+				game.Run("wait 2");
+				dynamic week = game.Find("WeekEnabler").Single();
+				List<string> pool = (List<string>)((object)week).GetType().GetField("_powerupRewardIDs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(week);
+				string[] sold = Rows(game.Run("click DailyPrizeExit", "wait 0.1", "click Powerups", "look"), "Powerup");
+				Assert.Equal(new[] { "Bear", "Buster", "PrincessFloat", "Punchy", "Maxy" }, sold);
+				Assert.Equal(sold.Select(kind => "Powerup_" + kind).OrderBy(id => id), pool.OrderBy(id => id));
+				Assert.Equal(1, sold.Sum(kind => Amount(game, "Powerup_" + kind)));
+
+				string look = game.Run("click Buy_Powerup_Buster", "look");
+				Assert.Contains("label BuyName: Buster", look);
+				Assert.Contains("label BuyDescription: Sucks up the first three spikes in your way, then blows them out.", look);
+
+				IEnumerable<string> mapped = ((IEnumerable)game.Static("PowerUpInitializer", "PowerupSkinMapping").Keys).Cast<object>().Select(skin => skin.ToString());
+				string[] skins = Rows(game.Run("click CloseBuy", "wait 0.5", "click Skins", "look"), "PlayerSkin");
+				Assert.Equal(12, skins.Length);
+				Assert.All(skins, skin => Assert.Contains(skin, mapped));
 			}
 		}
 
@@ -123,7 +157,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BearTakesTheFirstDeathThenPowerBallCarriesTheGoatOnAndOneBearIsUsed()
+		public void BearTakesTheFirstDeathThenPowerBallCarriesTheGoatOnOnlyForItsCycleAndOneBearIsUsed()
 		{
 			using (GameSession game = RunWith("Bear"))
 			{
@@ -136,6 +170,10 @@ namespace Game.Tests
 				PlayWhile(game, "PowerBall");
 				Assert.Equal("None", PowerUp(game));
 				Assert.True(game.GoatX > 30f);
+				int knocked = KnockedAway(game);
+				game.Play(20, false);
+				Assert.Equal("Dead", game.State);
+				Assert.Equal(knocked, KnockedAway(game));
 			}
 		}
 
@@ -166,22 +204,6 @@ namespace Game.Tests
 				game.Play(20, false);
 				Assert.Equal("Dead", game.State);
 				Assert.Equal(3, KnockedAway(game));
-			}
-		}
-
-		[Fact]
-		public void PowerBallIsInvulnerableOnlyForItsCycle()
-		{
-			using (GameSession game = RunWith("PowerBall"))
-			{
-				PlayWhile(game, "PowerBall");
-				Assert.False((bool)game.Goat.IsDead);
-				Assert.True(game.GoatX > 40f);
-				int knocked = KnockedAway(game);
-				Assert.True(knocked > 0);
-				game.Play(20, false);
-				Assert.Equal("Dead", game.State);
-				Assert.Equal(knocked, KnockedAway(game));
 			}
 		}
 
