@@ -224,6 +224,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AThemeEquippedReskinsTheLaidOutLevelSoClassicStartsClassicAndParadiseRunsPastTheFirstSpike()
+		{
+			using (GameSession game = GameSession.AfterRuns(", \"GemScore\": 2000, \"Unlock:LevelSkin_Classic\": 1"))
+			{
+				Func<string, bool> skinned = theme => game.Find("PlatformBlocks").All(b => (string)b.GetComponent("tk2dTiledSprite").Collection.name == theme)
+					&& game.Find("DeadlyObstacle").All(s => (bool)s.FirstSpike || (string)s.ObstacleSprite.Collection.name == theme);
+				game.Run("click Themes", "click Equip_LevelSkin_Classic", "click CloseStore");
+				Assert.True(skinned("Classic"));
+				game.Run("click Themes", "click Buy_LevelSkin_ExplosionBay", "click Purchase", "click CloseBuy", "wait 0.5", "click Equip_LevelSkin_ExplosionBay", "click CloseStore");
+				Assert.True(skinned("ExplosionBay"));
+				game.Run("click StartCollider", "wait 2.5");
+				Assert.True(game.GoatX > 20f);
+				Assert.Equal("Running", game.Goat.CurrentPlayerState.ToString());
+			}
+		}
+
+		[Fact]
 		public void ExplosionBayTakesTheFirstSpikeAway()
 		{
 			using (GameSession game = GameSession.AfterRuns(", \"CurrentLevelSkin\": \"ExplosionBay\""))
