@@ -152,6 +152,7 @@ public static class Program
 			if (input != null) text.AppendLine("input " + go.name + ": " + input.value);
 			tk2dTextMesh mesh = go.GetComponent<tk2dTextMesh>();
 			if (mesh != null && !string.IsNullOrEmpty(mesh.text)) text.AppendLine("text " + (go.transform.parent != null ? go.transform.parent.name + " " : "") + go.name + ": " + mesh.text);
+			if (go.GetComponent<Warning>() != null) text.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "warning: a missile at y {0:F1}", go.transform.Find("Icon").position.y));
 			if (go.GetComponent<tk2dUIItem>() != null || go.GetComponent<UIButton>() != null || go.GetComponent<UIToggle>() != null)
 				text.AppendLine("button: " + go.name);
 		}

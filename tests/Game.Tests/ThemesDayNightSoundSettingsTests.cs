@@ -233,5 +233,30 @@ namespace Game.Tests
 				Assert.Equal("Running", game.Goat.CurrentPlayerState.ToString());
 			}
 		}
+
+		[Fact]
+		public void InExplosionBayAMissileWarnedOfScoresWhenJumpedAndKillsWhenNot()
+		{
+			using (GameSession game = GameSession.AfterRuns(", \"Unlock:LevelSkin_ExplosionBay\": 1, \"CurrentLevelSkin\": \"ExplosionBay\""))
+			{
+				// over the first block's two spikes and into the first missile's trigger
+				game.Run("click StartCollider", "wait 3.2", "tap", "wait 0.75", "tap", "wait 0.15");
+				Assert.Contains("warning: a missile at y -0.5", game.Look());
+				dynamic missile = game.Find("DeadlyObstacle").Where(o => o.name == "Missile").OrderBy(o => (float)o.transform.position.x).First();
+				while ((float)missile.transform.position.x - game.GoatX > 7f)
+				{
+					game.Run("wait 0.05");
+				}
+				game.Run("tap", "wait 0.6");
+				Assert.Equal(3, (int)game.Interface.Score);
+				Assert.True((bool)missile.PAward.IsSpent);
+
+				// the next one is not jumped
+				game.Run("wait 1.5");
+				Assert.Equal("Dead", game.Goat.CurrentPlayerState.ToString());
+				Assert.Contains("KillObstacle", Played(game));
+				Assert.Single(game.Find("ScoreThresholdFlames"));
+			}
+		}
 	}
 }
