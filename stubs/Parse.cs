@@ -66,14 +66,15 @@ namespace Parse
 			}
 		}
 
-		/// Signs the named user in on this device (the sign-in services call this) and caches it.
+		/// Signs the named user in on this device (the sign-in services call this) and caches it; the
+		/// server knows the user by the name they sign in with.
 		internal static ParseUser SignIn(string username, Dictionary<string, string> fields)
 		{
 			ParseUser user = CurrentUser;
 			if (user == null || user.Username != username)
 			{
 				user = new ParseUser();
-				user.ObjectId = NewObjectId();
+				user.ObjectId = SkyVuParse.ServerStore.UserIdOf(username);
 				user.CreatedAt = DateTime.UtcNow;
 				user.Username = username;
 			}

@@ -1,7 +1,8 @@
 // Stand-ins for the sign-in services: the game's login manager (SkyVuLoginManager, which signs in
 // through Facebook and then Parse), the Facebook plugin (FacebookCombo) and the Twitter plugin
 // (TwitterCombo, TwitterManager). Each signs in one local player, named after the host's user,
-// at once and raises the success events the game waits for. Nothing leaves the machine.
+// at once and raises the success events the game waits for; the login manager then hands over to
+// the game, which fetches the player's data and ends the sign-in. Nothing leaves the machine.
 using System;
 using System.Collections.Generic;
 using Parse;
@@ -26,6 +27,9 @@ public class SkyVuLoginManager
 	/// True while a sign-in is under way; the game clears it when its data has been synced.
 	public bool LoggingIn { get; set; }
 
+	/// What the game does once the player is signed in to the server (given by the boot scene).
+	public Action LoggedIn { get; set; }
+
 	/// Opens the Facebook session, then signs the player in to the server.
 	public void Login()
 	{
@@ -48,7 +52,7 @@ public class SkyVuLoginManager
 		string name = FacebookCombo.UserName;
 		ParseUser.SignIn(name, new Dictionary<string, string> { { "FBName", name } });
 		Debug.Log("Login: signed in as " + name);
-		LoggingIn = false;
+		if (LoggedIn != null) LoggedIn();
 	}
 
 	/// The overlay that covers the screen while signing in; sign-in here ends at once, so nothing

@@ -1,6 +1,6 @@
 // Stand-in for the game's server library (namespace SkyVuParse), written from the game's calls:
-// a plain in-process server that keeps the player data records and the submitted runs in one JSON
-// file in Application.persistentDataPath. Sync stores what was sent and answers with the stored
+// a plain in-process server that keeps the users, the player data records and the submitted runs in
+// one JSON file in Application.persistentDataPath. Sync stores what was sent and answers with the stored
 // top runs and the placings of the runs just sent; the searches filter the stored runs. Answers
 // come a moment later, on a later frame, as they would over the network.
 using System;
@@ -208,7 +208,8 @@ namespace SkyVuParse
 				PlayerData playerData = new PlayerData();
 				playerData.ObjectId = ObjectId;
 				playerData.CreatedAt = CreatedAt;
-				playerData.Data = Data;
+				// a record with no data yet answers an empty string, which the game reads as nothing
+				playerData.Data = Data ?? string.Empty;
 				return playerData;
 			}
 		}
@@ -232,6 +233,14 @@ namespace SkyVuParse
 			}
 		}
 
+		/// A user of the game, known by the name they sign in with.
+		public class UserRecord
+		{
+			public string ObjectId { get; set; }
+			public string Username { get; set; }
+		}
+
+		public List<UserRecord> Users { get; set; } = new List<UserRecord>();
 		public List<PlayerRecord> Players { get; set; } = new List<PlayerRecord>();
 		public List<RunRecord> Runs { get; set; } = new List<RunRecord>();
 
@@ -270,6 +279,20 @@ namespace SkyVuParse
 				Players.Add(record);
 			}
 			return record;
+		}
+
+		/// The ID of the user who signs in with this name, made at their first sign-in.
+		public static string UserIdOf(string username)
+		{
+			ServerStore store = Load();
+			UserRecord user = store.Users.FirstOrDefault(u => u.Username == username);
+			if (user == null)
+			{
+				user = new UserRecord { ObjectId = ParseObject.NewObjectId(), Username = username };
+				store.Users.Add(user);
+				store.Save();
+			}
+			return user.ObjectId;
 		}
 
 		/// All runs, highest score first; equal scores keep the order they were sent in.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Game.Tests
@@ -126,9 +127,33 @@ namespace Game.Tests
 				Assert.DoesNotContain("button: FBConnect", look);
 				Assert.True((bool)game.Static("SkyVuParse.UserManager", "IsLoggedIn"));
 				Assert.False(string.IsNullOrEmpty((string)game.Static("Parse.ParseUser", "CurrentUser").Get<string>("FBName")));
-				Assert.False(File.Exists(Path.Combine(game.DataDir, "server_records.json")));
+				StringWriter log = game.Log();
 				game.Run("wait 61");
+				Assert.Contains("Starting Sync", log.ToString());
 				Assert.Contains("\"OwnerId\"", File.ReadAllText(Path.Combine(game.DataDir, "server_records.json")));
+			}
+		}
+
+		[Fact]
+		public void ASignInFetchesTheTopRunsAndThePlayersRecordWhichFollowsThemToAnotherDataFolder()
+		{
+			string dir = OnServer(DataDir("\"GemScore\": 120", false), Run("Peach", 430));
+			using (GameSession game = new GameSession(dir))
+			{
+				game.Run("click FBConnect", "wait 0.5", "click Leaderboard", "wait 0.2");
+				Assert.Equal(new[] { "Peach" }, Rows(game, "Owner"));
+				Assert.Contains("input SearchInput", game.Look());
+				Assert.Equal(120, game.Interface.GemScore);
+			}
+			// the player's record as a sync from another device left it, and a new device
+			JsonNode server = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "server_records.json")));
+			server["Players"][0]["Data"] = "{\"Currency\":900,\"HighScore\":40,\"Unlocks\":{\"PlayerSkin_Classic\":0,\"LevelSkin_Frozen\":0}}";
+			string other = DataDir("\"GemScore\": 120", false);
+			File.WriteAllText(Path.Combine(other, "server_records.json"), server.ToJsonString());
+			using (GameSession game = new GameSession(other))
+			{
+				game.Run("click FBConnect", "wait 1");
+				Assert.Contains("label Gems: 900", game.Look());
 			}
 		}
 
