@@ -360,6 +360,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheVideoButtonsOfTheContinueAndTheFlagPopupsPlayTheAdFirst()
+		{
+			using (GameSession game = new GameSession(PendingRuns(", \"GemScore\": 1000", RivalOfThePostedRun())))
+			{
+				StringWriter log = game.Log();
+				game.Run("click CloseButton", "wait 0.3");
+				ChooseTopRow(game);
+				game.Run("click StartCollider");
+				PlayUntilDeath(game);
+				Assert.Contains("button: ContinueReady", game.Run("click ContinueVideo", "look"));
+				Assert.Contains("Ad ContinueVideo", log.ToString());
+			}
+			string prefs = "\"totalRuns\": 1, \"CompletedSubmitTutorial\": 1, \"LastFreeRunPost\": \"" + DateTime.Now.AddHours(-1).Ticks + "\"";
+			using (GameSession game = new GameSession(DataDir(prefs, true), 7))
+			{
+				StringWriter log = game.Log();
+				game.Run("click StartCollider");
+				game.Play(60);
+				game.Run("wait 3", "click FlagButton");
+				Assert.Contains("popup: FlagCongratsPopup(Clone)", game.Run("click BuyWithVideo", "wait 0.5", "look"));
+				Assert.Contains("Ad PostRunVideo", log.ToString());
+			}
+		}
+
+		[Fact]
 		public void EachContinueCostsOneHundredGemsMoreOnlyTheFirstOffersAVideoAndTheFourthDeathEndsTheRun()
 		{
 			using (GameSession game = new GameSession(PendingRuns(", \"GemScore\": 1000", RivalOfThePostedRun())))
