@@ -112,6 +112,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WithAdsShownTryAgainReloadsAsSoonAsTheAdIsFetched()
+		{
+			using (GameSession game = GameSession.AfterRuns(Resumed()))
+			{
+				StringWriter log = CaptureLog(game);
+				DieAndTryAgain(game);
+				game.Run("click StartCollider", "wait 14");
+				game.Interface.NumOfRunsWithoutVideoAd = 40;
+				game.Run("click TryAgain", "wait 3");
+				Assert.Contains("Ad EndRunVideo fetched", log.ToString());
+				game.Run("click StartCollider", "wait 20", "click TryAgain", "wait 0.7");
+				Assert.Equal("New", game.State);
+			}
+		}
+
+		[Fact]
 		public void NoAdAfterAnIAPOrOfflineAndAtMostTwoVideosADay()
 		{
 			using (GameSession game = GameSession.AfterRuns(Resumed(", \"CompletedIAP\": 1")))
