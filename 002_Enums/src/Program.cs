@@ -142,6 +142,13 @@ public static class Program
 			text.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "goat: x {0:F1} y {1:F1}  {2}{3}  power-up: {4}",
 				p.x, p.y, goat.CurrentPlayerState, goat.Grounded ? " grounded" : "", goat.CurrentPowerUp));
 		}
+		GhostPlayer ghost = UnityEngine.Object.FindObjectOfType<GhostPlayer>();
+		if (ghost != null)
+		{
+			Vector3 g = ghost.transform.position;
+			text.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "ghost: x {0:F1} y {1:F1}  {2}{3}  power-up: {4}",
+				g.x, g.y, ghost.CurrentPlayerState, ghost.Grounded ? " grounded" : "", ghost.CurrentPowerUp));
+		}
 		foreach (GameObject go in Engine.AllObjects.Where(g => g.activeInHierarchy))
 		{
 			UIPopup popup = go.GetComponent<UIPopup>();

@@ -378,5 +378,56 @@ namespace Game.Tests
 				Assert.Equal(new[] { 200, 0, 100, 50 }, rewards);
 			}
 		}
+
+		// plays the chosen run until the goat dies; where the ghost is then, as the screen shows it
+		private static float GhostXAfterPlay(GameSession game)
+		{
+			game.Run("click StartCollider");
+			PlayUntilDeath(game);
+			return float.Parse(System.Text.RegularExpressions.Regex.Match(game.Look(), "ghost: x (-?[0-9.]+) ").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		[Fact]
+		public void APostedBearRunsGhostUsesItsBearAndDiesWhereTheRunDied()
+		{
+			string dir = DataDir("\"totalRuns\": 1, \"CompletedSubmitTutorial\": 1, \"Amount:Powerup_Bear\": 1", true);
+			using (GameSession game = new GameSession(dir, 7))
+			{
+				game.Run("click Powerups", "click Equip_Powerup_Bear", "click CloseStore", "click StartCollider");
+				game.Play(20);
+				game.Play(60, false);
+				game.Run("wait 3", "click FlagButton", "click BuyWithGems", "wait 0.5");
+			}
+			using (GameSession game = new GameSession(dir))
+			{
+				dynamic run = TopRuns(game)[0];
+				Assert.Equal("Bear", (string)run.Powerup);
+				ChooseTopRow(game);
+				Assert.Contains("ghost: x 0.0 y 0.0  Idle grounded  power-up: Bear", game.Look());
+				Assert.InRange(GhostXAfterPlay(game), (float)(double)run.DeathPosition - 1, (float)(double)run.DeathPosition + 1);
+			}
+		}
+
+		private static string GhostLine(GameSession game)
+		{
+			return game.Look().Split('\n').Single(l => l.StartsWith("ghost: "));
+		}
+
+		[Fact]
+		public void APrincessFloatRunCanBeChallengedAndItsGhostUsesTheFloat()
+		{
+			string run = RivalOfThePostedRun().Replace("\"Powerup\":\"None\",\"PowerupStart\":-1000.0,\"PowerupEnd\":-1000.0", "\"Powerup\":\"PrincessFloat\",\"PowerupStart\":20.0,\"PowerupEnd\":24.0");
+			using (GameSession game = new GameSession(PendingRuns("", run)))
+			{
+				game.Run("click CloseButton", "wait 0.3");
+				ChooseTopRow(game);
+				Assert.EndsWith("power-up: PrincessFloat", GhostLine(game));
+				game.Run("click StartCollider");
+				game.Play(3);
+				string ghost = GhostLine(game);
+				Assert.Contains("Running", ghost);
+				Assert.EndsWith("power-up: None", ghost);
+			}
+		}
 	}
 }
