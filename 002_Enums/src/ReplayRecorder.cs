@@ -19,11 +19,13 @@ public class ReplayRecorder : MonoBehaviour {
 		// A fresh record on each enable means jumps from an earlier run never carry over.
 		_runData = new GameRunData();
 		EventManager.OnStartGame += GetRunData;
+		EventManager.OnStartJumpTutorial += GetRunData;
 		EventManager.OnLocalPlayerDeath += SaveRunData;
 	}
 
 	void OnDisable() {
 		EventManager.OnStartGame -= GetRunData;
+		EventManager.OnStartJumpTutorial -= GetRunData;
 		EventManager.OnLocalPlayerDeath -= SaveRunData;
 	}
 

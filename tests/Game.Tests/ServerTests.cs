@@ -429,5 +429,26 @@ namespace Game.Tests
 				Assert.EndsWith("power-up: None", ghost);
 			}
 		}
+
+		[Fact]
+		public void ANewPlayersFirstRunPostedAfterSigningInIsChallengedOnItsOwnLevel()
+		{
+			string dir = Directory.CreateTempSubdirectory("game-test").FullName;
+			using (GameSession game = new GameSession(dir, 7))
+			{
+				game.Run("click FBConnect", "click StartCollider", "wait 2", "tap");
+				Assert.Equal("JumpTutorial", game.State);
+				game.Play(60);
+				game.Run("wait 3", "click FlagButton", "click BuyWithGems", "wait 0.5");
+			}
+			// another start, whose own level is another
+			using (GameSession game = new GameSession(dir, 8))
+			{
+				dynamic run = TopRuns(game)[0];
+				Assert.Equal("Frozen", (string)run.Level);
+				ChooseTopRow(game);
+				Assert.InRange(GhostXAfterPlay(game), (float)(double)run.DeathPosition - 1, (float)(double)run.DeathPosition + 1);
+			}
+		}
 	}
 }
