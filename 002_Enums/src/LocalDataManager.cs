@@ -164,6 +164,7 @@ public class LocalDataManager {
 		_syncedKeys.Remove(CachedDataManager.PLAYER_DATA_KEY);
 		
 		CachedDataManager.Instance.LocalRunData.Clear();
+		SaveData(CachedDataManager.RUN_DATA_KEY, JsonMapper.ToJson(CachedDataManager.Instance.LocalRunData), false);
 		
 		SavedSyncedKeysToPrefs();
 		

@@ -450,5 +450,23 @@ namespace Game.Tests
 				Assert.InRange(GhostXAfterPlay(game), (float)(double)run.DeathPosition - 1, (float)(double)run.DeathPosition + 1);
 			}
 		}
+
+		[Fact]
+		public void ASyncEmptiesTheSavedRunsSoALaterPostSendsOnlyItsNewRun()
+		{
+			string dir = PendingRuns("", Run("Tess", 50));
+			using (GameSession game = new GameSession(dir))
+			{
+				game.Run("wait 61");
+				Assert.Equal("[]", Prefs(game, "RunData"));
+			}
+			using (GameSession game = new GameSession(dir, 7))
+			{
+				game.Run("click StartCollider");
+				game.Play(60);
+				game.Run("wait 3", "click FlagButton", "click BuyWithGems", "wait 61", "click Leaderboard", "wait 0.2");
+				Assert.Equal(new[] { "50", game.Interface.Score.ToString() }, Rows(game, "RunScore"));
+			}
+		}
 	}
 }
