@@ -272,10 +272,10 @@ namespace SkyVuParse
 			return record;
 		}
 
-		/// All runs, highest score first; equal scores keep the order they were sent in.
+		/// The runs younger than 48 hours, highest score first; equal scores keep the order they were sent in.
 		public IEnumerable<RunRecord> Ranked()
 		{
-			return Runs.OrderByDescending(r => r.Score);
+			return Runs.Where(r => r.CreatedAt > DateTime.UtcNow.AddHours(-48)).OrderByDescending(r => r.Score);
 		}
 
 		public static string NameOf(ParseUser user)

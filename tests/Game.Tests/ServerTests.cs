@@ -468,5 +468,22 @@ namespace Game.Tests
 				Assert.Equal(new[] { "50", game.Interface.Score.ToString() }, Rows(game, "RunScore"));
 			}
 		}
+
+		[Fact]
+		public void ARunOlderThanFortyEightHoursLeavesTheTopRunsAndTheSearches()
+		{
+			string dir = OnServer(DataDir("", true), Run("Old", 300), Run("New", 200));
+			string path = Path.Combine(dir, "server_records.json");
+			System.Text.Json.Nodes.JsonNode records = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(path));
+			records["Runs"][0]["CreatedAt"] = DateTime.UtcNow.AddHours(-49).ToString("o");
+			File.WriteAllText(path, records.ToJsonString());
+			using (GameSession game = new GameSession(dir))
+			{
+				game.Run("click Leaderboard", "wait 0.2");
+				Assert.Equal(new[] { "New" }, Rows(game, "Owner"));
+				game.Run("type Old", "click SearchButton", "wait 0.3");
+				Assert.Empty(Rows(game, "Owner"));
+			}
+		}
 	}
 }
