@@ -136,20 +136,8 @@ public static class Program
 		{
 			text.AppendLine(string.Format("state: {0}  score: {1}  gems: {2}  high score: {3}", ui.CurrentGameState, ui.Score, ui.GemScore, ui.HighScore));
 		}
-		LocalPlayer goat = LocalPlayer.Instance;
-		if (goat != null)
-		{
-			Vector3 p = goat.transform.position;
-			text.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "goat: x {0:F1} y {1:F1}  {2}{3}  power-up: {4}",
-				p.x, p.y, goat.CurrentPlayerState, goat.Grounded ? " grounded" : "", goat.CurrentPowerUp));
-		}
-		GhostPlayer ghost = UnityEngine.Object.FindObjectOfType<GhostPlayer>();
-		if (ghost != null)
-		{
-			Vector3 g = ghost.transform.position;
-			text.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "ghost: x {0:F1} y {1:F1}  {2}{3}  power-up: {4}",
-				g.x, g.y, ghost.CurrentPlayerState, ghost.Grounded ? " grounded" : "", ghost.CurrentPowerUp));
-		}
+		AppendPlayer(text, "goat", LocalPlayer.Instance);
+		AppendPlayer(text, "ghost", UnityEngine.Object.FindObjectOfType<GhostPlayer>());
 		foreach (GameObject go in Engine.AllObjects.Where(g => g.activeInHierarchy))
 		{
 			UIPopup popup = go.GetComponent<UIPopup>();
@@ -168,6 +156,17 @@ public static class Program
 		text.AppendLine("sound: " + (AudioListener.volume > 0 ? "on" : "off") + "  looping: " + playing + "  played: " + string.Join(", ", AudioSource.Played.Skip(_heard)));
 		_heard = AudioSource.Played.Count;
 		return text.ToString().TrimEnd();
+	}
+
+	// the goat, or the ghost of a challenge, as the screen shows it
+	private static void AppendPlayer(StringBuilder text, string who, Player player)
+	{
+		if (player != null)
+		{
+			Vector3 p = player.transform.position;
+			text.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}: x {1:F1} y {2:F1}  {3}{4}  power-up: {5}",
+				who, p.x, p.y, player.CurrentPlayerState, player.Grounded ? " grounded" : "", player.CurrentPowerUp));
+		}
 	}
 
 	// the sounds played before the last look

@@ -434,7 +434,12 @@ namespace Game.Tests
 		{
 			game.Run("click StartCollider");
 			PlayUntilDeath(game);
-			return float.Parse(System.Text.RegularExpressions.Regex.Match(game.Look(), "ghost: x (-?[0-9.]+) ").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+			return float.Parse(GhostLine(game).Split(' ')[2], System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		private static string GhostLine(GameSession game)
+		{
+			return game.Look().Split('\n').Single(l => l.StartsWith("ghost: "));
 		}
 
 		[Fact]
@@ -456,11 +461,6 @@ namespace Game.Tests
 				Assert.Contains("ghost: x 0.0 y 0.0  Idle grounded  power-up: Bear", game.Look());
 				Assert.InRange(GhostXAfterPlay(game), (float)(double)run.DeathPosition - 1, (float)(double)run.DeathPosition + 1);
 			}
-		}
-
-		private static string GhostLine(GameSession game)
-		{
-			return game.Look().Split('\n').Single(l => l.StartsWith("ghost: "));
 		}
 
 		[Fact]
@@ -524,7 +524,7 @@ namespace Game.Tests
 		{
 			string dir = OnServer(DataDir("", true), Run("Old", 300), Run("New", 200));
 			string path = Path.Combine(dir, "server_records.json");
-			System.Text.Json.Nodes.JsonNode records = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(path));
+			JsonNode records = JsonNode.Parse(File.ReadAllText(path));
 			records["Runs"][0]["CreatedAt"] = DateTime.UtcNow.AddHours(-49).ToString("o");
 			File.WriteAllText(path, records.ToJsonString());
 			using (GameSession game = new GameSession(dir))
