@@ -3,7 +3,7 @@
 // best a player) and the unlocked or incremented achievements are kept in a file in the data folder,
 // and score loads are answered from them, best first. Every call answers through the GPGManager
 // events on the next frame, as the plugin's messages from the service do. The achievements and
-// leaderboard screens offer a SignOut button (PlayGamesScreen).
+// leaderboard screens offer a SignOut button and a Close button (PlayGamesScreen).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -342,7 +342,7 @@ internal sealed class GPGMessages : MonoBehaviour
 }
 
 /// The service's own achievements or leaderboard screen over the game: its button SignOut signs the
-/// player out and closes the screen.
+/// player out and closes the screen; Close closes it and leaves the player signed in.
 internal sealed class PlayGamesScreen : MonoBehaviour
 {
 	private static PlayGamesScreen _instance;
@@ -356,6 +356,14 @@ internal sealed class PlayGamesScreen : MonoBehaviour
 		GameObject signOut = new GameObject("SignOut", typeof(UIButton));
 		signOut.transform.parent = go.transform;
 		EventDelegate.Add(signOut.GetComponent<UIButton>().onClick, _instance.SignOut);
+		GameObject close = new GameObject("Close", typeof(UIButton));
+		close.transform.parent = go.transform;
+		EventDelegate.Add(close.GetComponent<UIButton>().onClick, _instance.Close);
+	}
+
+	public void Close()
+	{
+		Destroy(gameObject);
 	}
 
 	public void SignOut()

@@ -13,6 +13,8 @@ public class UILeaderboard : MonoBehaviour
 	{
 		if (SkyVuParse.UserManager.IsLoggedIn)
 		{
+			_loginGUI.SetActive(false);
+			_searchGUI.SetActive(true);
 			StartCoroutine(PopulateGrid(CachedDataManager.Instance.LocalTopLeaderboards, true));
 		}
 		else

@@ -135,6 +135,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheLeaderboardTabOpenedBeforeSignInShowsTheSearchAndNotTheLoginTextAfterIt()
+		{
+			using (GameSession game = new GameSession(OnServer(DataDir("", false), Run("Peach", 430))))
+			{
+				game.Run("click Leaderboard", "wait 0.2");
+				Assert.Contains("label LoginText", game.Look());
+				game.Run("click CloseCollider", "click FBConnect", "wait 0.5", "click Leaderboard", "wait 0.2");
+				Assert.DoesNotContain("label LoginText", game.Look());
+				game.Run("type pea", "click SearchButton", "wait 0.3");
+				Assert.Equal(new[] { "Peach" }, Rows(game, "Owner"));
+			}
+		}
+
+		[Fact]
 		public void ASignInFetchesTheTopRunsAndThePlayersRecordWhichFollowsThemToAnotherDataFolder()
 		{
 			string dir = OnServer(DataDir("\"GemScore\": 120", false), Run("Peach", 430));
