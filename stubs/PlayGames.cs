@@ -369,6 +369,6 @@ internal sealed class PlayGamesScreen : MonoBehaviour
 	public void SignOut()
 	{
 		PlayGameServices.signOut();
-		Destroy(gameObject);
+		Close();
 	}
 }
