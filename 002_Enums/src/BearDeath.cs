@@ -200,6 +200,16 @@ public class BearDeath : MonoBehaviour {
 		}
 	}
 
+	private void OnCollisionStay2D(Collision2D col) {
+		foreach(ContactPoint2D contact in col.contacts) {
+			if(contact.normal.y > 0.95f) { _grounded = true; }
+		}
+	}
+
+	private void OnCollisionExit2D(Collision2D col) {
+		_grounded = false;
+	}
+
 	private float DistanceToGround() {
 		RaycastHit2D ground = Physics2D.Raycast(new Vector2(_transform.position.x, _transform.position.y), new Vector2(0, -1), Mathf.Infinity, _whatIsGround);
 		if(ground) {

@@ -23,7 +23,8 @@ public class BloodSplatter : MonoBehaviour {
 	/// </summary>
 	public IEnumerator SpawnBlood()
 	{
-		for(int i = 0; i < Random.Range(minObjects,maxObjects); ++i){
+		int count = Random.Range(minObjects,maxObjects);
+		for(int i = 0; i < count; ++i){
 			Vector3 pos = transform.position; 
 			pos.y += Random.Range(0.3f,0.5f);
 			pos.x += Random.Range(-0.25f,0.25f);

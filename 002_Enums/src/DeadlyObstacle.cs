@@ -218,7 +218,7 @@ public class DeadlyObstacle : MonoBehaviour
 			_anim.Library = spawnInfo.Library;
 			if (_anim.GetComponent<Animation>() != null)
 			{
-				string name2 = _anim.GetComponent<Animation>().name;
+				string name2 = _anim.CurrentClip.name;
 				_anim.Play(name2);
 			}
 		}
@@ -537,7 +537,7 @@ public class DeadlyObstacle : MonoBehaviour
 			}
 			text2 += _transform.localPosition.x;
 			Player.DeathComponent[0] = text;
-			Player.DeathComponent[1] = base.name;
+			Player.DeathComponent[1] = text2;
 			Player.CauseOfDeath = causeOfDeath;
 		}
 	}

@@ -78,7 +78,7 @@ public static class EventManager {
         OnStartJumpTutorial += delegate {};
         OnEndJumpTutorial += delegate {};
         OnStartShoppingTutorial += delegate {};
-        OnStartShoppingTutorial += delegate {};
+        OnEndShoppingTutorial += delegate {};
         OnDoubleTap += delegate {};
         OnBecameInvulnerable += delegate {};
         OnBecameVulnerable += delegate {};

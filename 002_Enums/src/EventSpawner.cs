@@ -1,7 +1,8 @@
 /*
  * Spawns designer-configured effect prefabs when game moments happen. SelectObject makes a
  * weighted random pick among an opportunity's named options and spends one use from the matching
- * Event's spawn limit. A catch-fire broadcast from EventManager consumes the head of _pointEvents.
+ * Event's spawn limit. A catch-fire broadcast from EventManager consumes the head of _pointEvents,
+ * and does nothing once they are spent.
  * A game event from Interface fires every _gameEvents entry with that type. Each spawned object is
  * sent SetupEvent with this spawner, so it can fetch shared scene objects by string ID through
  * GetImportantObject.
@@ -120,8 +121,10 @@ public class EventSpawner : MonoBehaviour {
 	}
 	
 	void SpawnCatchFire() {
-		// Always uses the first point opportunity. An empty list makes [0] throw
-		// ArgumentOutOfRangeException.
+		// Always uses the first point opportunity, while one is left.
+		if(_pointEvents.Count == 0) {
+			return;
+		}
 		GameObject obj = _pointEvents[0].SelectObject(_events);
 		if(obj != null) {
 			Transform spawnTransform = transform;

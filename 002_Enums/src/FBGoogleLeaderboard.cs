@@ -27,7 +27,7 @@ public class FBGoogleLeaderboard : SocialLeaderboard
 #if !THIRD_PARTY
             if (_sFrenemies.Count != 0)
             {
-                RefreshFrenemies(_sFrenemies); // creates leaderboard with stored friends
+                RefreshFrenemies(new List<Frenemy>(_sFrenemies)); // creates leaderboard with stored friends
             }
 #endif
         }

@@ -26,7 +26,7 @@ public class GoogleLeaderboard : SocialLeaderboard
 
             if (_sFrenemies.Count != 0)
             {
-                RefreshFrenemies(_sFrenemies); // creates leaderboard with stored friends
+                RefreshFrenemies(new List<Frenemy>(_sFrenemies)); // creates leaderboard with stored friends
             }
         }
     }

@@ -136,7 +136,7 @@ public class Interface : MonoBehaviour
         {
             var num = -1f;
             var value = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
-            float.TryParse(value.Substring(0, 1), out num);
+            float.TryParse(value.Split('.')[0], out num);
 
             return num;
         }
@@ -756,6 +756,7 @@ public class Interface : MonoBehaviour
     {
         EventManager.OnStartGame -= StartGame;
         EventManager.OnStartJumpTutorial -= StartGame;
+        LocalPlayer.Instance.OnUsedPowerUp -= PowerupUsedUp;
         EventManager.OnUIButtonClicked -= OnButtonClick;
         Debug.LogWarning("On UnSetup Event");
     }

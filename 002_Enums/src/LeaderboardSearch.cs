@@ -28,7 +28,7 @@ public class LeaderboardSearch : MonoBehaviour
             if (regex.IsMatch(_input.value))
             {
                 int number = 0;
-                int.TryParse(_input.value, out number);
+                if (!int.TryParse(_input.value, out number)) number = int.MaxValue;
                 GoatChallengeSearchManager.FetchChallengesByScore(number, PopuplateLeaderboardGrid, SearchFailure);
             }
             else

@@ -1,7 +1,8 @@
 /*
  * Wraps ObscuredPrefs as a key-value JSON store and tracks which keys still have to be sent to the
  * server. If any such keys exist, SyncData sends player data and runs in one batch; otherwise it
- * only fetches. The success callbacks clear the sent keys and in-memory runs, add placing rewards,
+ * only fetches. The success callbacks clear the sent keys that were not saved again while the request
+ * was out and the in-memory runs that were sent, add placing rewards,
  * remember the server record ID, and refill the cached leaderboards with runs from this version.
  */
 using System;
@@ -61,6 +62,12 @@ public class LocalDataManager {
 	/// whenever it changes.
 	/// </summary>
 	private List<string> _syncedKeys = new List<string>();
+	
+	/// <summary>
+	/// What the last sync sent: the values of its keys and the number of runs.
+	/// </summary>
+	private Dictionary<string, string> _sentData = new Dictionary<string, string>();
+	private int _sentRuns = 0;
 	
 	private LocalDataManager(){
 		//Load _syncedKeys from ObscuredPrefs
@@ -130,6 +137,7 @@ public class LocalDataManager {
 	
 	private void SendData(Dictionary<string, string> dictionary){
 		
+		_sentData = dictionary;
 		List<SkyVuParse.GoatBatchedRequestManager.RunData> runsToSend = new List<SkyVuParse.GoatBatchedRequestManager.RunData>();
 		
 		// Putting the run data in the format needed to send it to Parse for Goat Racer
@@ -153,17 +161,23 @@ public class LocalDataManager {
 			playerData.Data = dictionary[CachedDataManager.PLAYER_DATA_KEY];
 		}
 		
+		_sentRuns = runsToSend.Count;
 		GoatBatchedRequestManager.Sync(playerData, runsToSend, SyncSuccess, SyncFailed);
 	}
 	
 	private void SyncSuccess(PlayerData updatedPlayerData, List<GoatBatchedRequestManager.LeaderboardAndChallengeData> leaderboardsAndChallenges, List<int> placings){
 		Debug.Log("Successfully synced!");
 		
-		// Clear out local data and synced keys now that we've successfully sent them to the server
-		_syncedKeys.Remove(CachedDataManager.RUN_DATA_KEY);
-		_syncedKeys.Remove(CachedDataManager.PLAYER_DATA_KEY);
+		// Clear out local data and synced keys now that we've successfully sent them to the server;
+		// what was saved while the request was out stays for the next sync
+		foreach(KeyValuePair<string, string> sent in _sentData){
+			if(GetData(sent.Key) == sent.Value){
+				_syncedKeys.Remove(sent.Key);
+			}
+		}
 		
-		CachedDataManager.Instance.LocalRunData.Clear();
+		CachedDataManager.Instance.LocalRunData.RemoveRange(0, _sentRuns);
+		_sentRuns = 0;
 		SaveData(CachedDataManager.RUN_DATA_KEY, JsonMapper.ToJson(CachedDataManager.Instance.LocalRunData), false);
 		
 		SavedSyncedKeysToPrefs();

@@ -13,6 +13,7 @@ public class MaxyPowerUp : PowerUp {
 	private byte _flameAlpha = 255;
 	
 	private bool _onGraceperiod;
+	private Coroutine _blink;
 	
 	private void OnDisable() {
 		_player.OnStartGame -= OnStartGame;
@@ -128,9 +129,10 @@ public class MaxyPowerUp : PowerUp {
 			}
 			_flame.gameObject.SetActive(false);
 			_components.powerUpAnimator.Play(previousAnimation);
-			StartCoroutine(Blink());
+			_blink = StartCoroutine(Blink());
 		}
 		else {
+			if (_blink != null) StopCoroutine(_blink);
 			StartCoroutine(OnUsedRoutine());
 		}
 	}

@@ -725,8 +725,7 @@ public class Player : MonoBehaviour
 
             foreach (ContactPoint2D contact in _currentContactPoints)
             {
-                if (contact.normal.x < -0.75f) { DeathComponent[0] = contact.collider.name; }
-                break;
+                if (contact.normal.x < -0.75f) { DeathComponent[0] = contact.collider.name; break; }
             }
         }
     }

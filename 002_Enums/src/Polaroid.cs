@@ -32,6 +32,7 @@ public class Polaroid : MonoBehaviour
         yield return new WaitForEndOfFrame();
         var photoOffset = Screen.height / 8;
         var playerScreenPoint = _camera.WorldToScreenPoint(LocalPlayer.Instance.transform.position);
+        if (tex != null) Destroy(tex);
 
         if (LocalPlayer.Instance.Components.rigidbody.velocity != Vector2.zero)
         {
@@ -57,7 +58,7 @@ public class Polaroid : MonoBehaviour
                 playerScreenPoint = new Vector3(
                      playerScreenPoint.x, playerScreenPoint.y + 20, playerScreenPoint.z
                 );
-                yield return null;
+                yield return new WaitForEndOfFrame();
             }
             tex = new Texture2D(photoOffset * 2, photoOffset * 2, TextureFormat.RGB24, false);
             tex.filterMode = FilterMode.Point;

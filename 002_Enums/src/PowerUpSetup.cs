@@ -45,17 +45,17 @@ public class PowerUpSetup {
 		}
 
 		// handle goat animation (should only need to do the idle animation)
-		if(GoatIdleAnimation != null && player.CurrentPlayerState == Enums.PlayerState.Idle) {
+		if(!string.IsNullOrEmpty(GoatIdleAnimation) && player.CurrentPlayerState == Enums.PlayerState.Idle) {
 			tk2dSpriteAnimator goatAnim = goat.GetComponent<tk2dSpriteAnimator>();
 			goatAnim.StopAndResetFrame();
 			goatAnim.Play(GoatIdleAnimation);
 		}
 
 		// handle changing jump and run animations
-		if(GoatJumpAnimation != null) {
+		if(!string.IsNullOrEmpty(GoatJumpAnimation)) {
 			player.JumpAnimation = GoatJumpAnimation;
 		}
-		if(GoatRunAnimation != null) {
+		if(!string.IsNullOrEmpty(GoatRunAnimation)) {
 			player.RunAnimation = GoatRunAnimation;
 		}
 

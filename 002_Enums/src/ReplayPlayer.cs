@@ -155,6 +155,7 @@ public class ReplayPlayer : MonoBehaviour {
 		}
 
 		_currentChallenge = null;
+		_usedPowerUp = false;
 		Destroy(_ghost.gameObject);
 
 		// Removes seed set by replay ghost.
@@ -188,8 +189,7 @@ public class ReplayPlayer : MonoBehaviour {
 	}
 
 	void CheckPowerUpUse() {
-		// The float power-up fires at most once per component instance because _usedPowerUp is
-		// never cleared.
+		// The float power-up fires at most once per replay; ResetToDefault clears _usedPowerUp.
 		if (!_usedPowerUp && _ghost.CurrentPowerUp == Enums.PowerUpType.PrincessFloat) {
 			if (_runData.PowerUpPress <= _ghost.transform.position.x) {
 				_usedPowerUp = true;

@@ -16,7 +16,7 @@ public class SetLocalizedText : MonoBehaviour {
 
 		// Falls back to a UILabel on the same object when none is assigned, and does nothing if
 		// neither exists.
-		_uiLabel = _uiLabel ?? GetComponent<UILabel>();
+		_uiLabel = _uiLabel != null ? _uiLabel : GetComponent<UILabel>();
 		if (_uiLabel != null) {
 			_uiLabel.text = Language.Get(_textKey.ToString());
 

@@ -675,6 +675,7 @@ public class SocialMediaManager : MonoBehaviour {
 	}
 
 	void SubmitScoreFailed(string leaderboardID, string error) {
+		GPGManager.submitScoreSucceededEvent -= LoadScoresAfterSubmission;
 		Debug.LogError("Failed submitting score to Leaderboard ID : " + leaderboardID + " with this error: " + error );
 	}
 	/// <summary>
@@ -686,6 +687,7 @@ public class SocialMediaManager : MonoBehaviour {
 		Utils.logObject(scoreReport);
 	}
 	void LoadScoresFailed(string leaderboardID, string error) {
+		_checkForHigherScore = false;
 		Debug.LogError("Failed loading scores from Leaderboard ID : " + leaderboardID + " with this error: " + error );
 	}
 	/// <summary>
@@ -698,7 +700,7 @@ public class SocialMediaManager : MonoBehaviour {
 		Utils.logObject (scores);
 		if(scores == null || scores.Count == 0) {
 			// Subscribed for one submission only; LoadScoresAfterSubmission removes itself when it
-			// runs.
+			// runs, and SubmitScoreFailed removes it when the submission fails.
 			GPGManager.submitScoreSucceededEvent += LoadScoresAfterSubmission;
 			PlayGameServices.submitScore(_leaderboardIDs[Leaderboard.GPGTopMountainGoats], (long)Interface.Instance.HighScore);
 			CheckIncrementalScoreForAchievement(Interface.Instance.HighScore);
@@ -785,8 +787,10 @@ public class SocialMediaManager : MonoBehaviour {
         Dictionary<int, GPGScore> scoresByRank = new Dictionary<int, GPGScore>();
         foreach (GPGScore score in scores)
         {
-            // Ranks must be unique, because Add throws on a rank that is already there.
-            scoresByRank.Add((int)score.rank, score);
+            // A tied score takes the next free rank, because Add throws on a rank that is already there.
+            int rank = (int)score.rank;
+            while (scoresByRank.ContainsKey(rank)) { rank++; }
+            scoresByRank.Add(rank, score);
 		}
 
 		//Fill leaderboard with at most 10 people

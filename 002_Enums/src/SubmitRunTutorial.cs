@@ -92,7 +92,7 @@ public class SubmitRunTutorial : MonoBehaviour
 
         if (_tryAgainButton != null) _tryAgainButton.enabled = true;
         _arrow.enabled = true;
-        _arrow.SetAnchor(_tryAgainButton.gameObject);
+        if (_tryAgainButton != null) _arrow.SetAnchor(_tryAgainButton.gameObject);
         _overlay.enabled = true;
 
         foreach (var widget in _tryAgainWidgets)

@@ -158,7 +158,7 @@ public class TryAgain : MonoBehaviour
 	{
 		if(range > 1)
 		{
-			for(int i = 0; i < range; i++)
+			for(int i = (range - toCheck % range) % range; i < range; i++)
 			{
 				int num = (toCheck + i) % range;
 				

@@ -26,6 +26,7 @@ public class UIFlagRecordPopup : MonoBehaviour
     private UIButton _backgroundCollider;
 
     private bool _isFlagFree = false;
+    private bool _payWithGems = false;
 
     public Action OnSuccessfulPost;
     private void Awake()
@@ -69,14 +70,14 @@ public class UIFlagRecordPopup : MonoBehaviour
         }
         else
         {
-            if (!_isFlagFree)
-                Interface.Instance.GemScore -= _gemCost;
+            _payWithGems = !_isFlagFree;
             PostRecord();
         }
 	}
 
     public void ClickBuyWithVideo()
 	{
+        _payWithGems = false;
         StartCoroutine(BuyWithVideo());
 	}
 
@@ -148,6 +149,8 @@ public class UIFlagRecordPopup : MonoBehaviour
     IEnumerator WaitForPost()
     {
         ReplayRecorder.Instance.SaveRunToCache();
+        if (_payWithGems)
+            Interface.Instance.GemScore -= _gemCost;
         yield return null;
         if (OnSuccessfulPost != null)
             OnSuccessfulPost();

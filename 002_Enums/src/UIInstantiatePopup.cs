@@ -5,13 +5,15 @@ public class UIInstantiatePopup : MonoBehaviour {
     [SerializeField]
     GameObject _popup;
 
+    GameObject _shownPopup;
+
     public void ClickCreateEvent()
     {
-        Instantiate(_popup);
+        _shownPopup = (GameObject)Instantiate(_popup);
     }
 
     public void ClickDestroyEvent()
     {
-        Destroy(_popup);
+        Destroy(_shownPopup);
     }
 }

@@ -170,6 +170,10 @@ public class UnlockManager : MonoBehaviour
 		foreach (var unlock in CachedDataManager.Instance.LocalPlayerData.Unlocks)
 		{
 			var unl = GetUnlockable(unlock.Key);
+			if (unl == null)
+			{
+				continue;
+			}
 			unl.Unlocked = true;
 			unl.Amount = unlock.Value;
 		}

@@ -214,6 +214,18 @@ namespace Game.Tests
 				Assert.Contains("Upsight event: 0 {\"st1\":\"Comparison\",\"st2\":\"Score\"}", text);
 				Assert.Contains("Upsight event: Try_Again {\"st1\":\"End_Of_Run\"}", text);
 				Assert.Contains("Analytics event: run_info {Time_Lasted=2, Score=0, Cause_of_Death=spike_floor", text);
+
+				// a score past 500 falls in the last range, which Try Again names at once
+				game.Run("click StartCollider", "wait 0.5");
+				for (int i = 0; i < 501; i++)
+				{
+					game.Goat.AwardPoint();
+				}
+				game.Run("wait 14");
+				System.Diagnostics.Stopwatch click = System.Diagnostics.Stopwatch.StartNew();
+				game.Run("click TryAgain");
+				Assert.InRange(click.ElapsedMilliseconds, 0, 1000);
+				Assert.Contains("Analytics event: run_score_range_0-2147483647", log.ToString());
 			}
 		}
 	}

@@ -161,13 +161,15 @@ namespace Game.Tests
 			}
 			// the player's record as a sync from another device left it, and a new device
 			JsonNode server = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "server_records.json")));
-			server["Players"][0]["Data"] = "{\"Currency\":900,\"HighScore\":40,\"Unlocks\":{\"PlayerSkin_Classic\":0,\"LevelSkin_Frozen\":0}}";
+			server["Players"][0]["Data"] = "{\"Currency\":900,\"HighScore\":40,\"Unlocks\":{\"PlayerSkin_Classic\":0,\"PlayerSkin_Hulk\":0,\"LevelSkin_Frozen\":0,\"PlayerSkin_Elsa\":0}}";
 			string other = DataDir("\"GemScore\": 120", false);
 			File.WriteAllText(Path.Combine(other, "server_records.json"), server.ToJsonString());
 			using (GameSession game = new GameSession(other))
 			{
 				game.Run("click FBConnect", "wait 1");
 				Assert.Contains("label Gems: 900", game.Look());
+				// an unlock that this build doesn't sell is passed over
+				Assert.True((bool)game.Static("UnlockManager", "Instance").GetUnlockable("PlayerSkin_Elsa").Unlocked);
 			}
 		}
 
@@ -356,6 +358,13 @@ namespace Game.Tests
 				int gems = game.Interface.GemScore;
 				Assert.Contains("label Status: Not enough gems!", game.Run("click BuyWithGems", "wait 0.5", "look"));
 				Assert.Equal(0, game.Static("CachedDataManager", "Instance").LocalRunData.Count);
+				// offline, no post, and the gems stay
+				game.Interface.GemScore = gems = 150;
+				game.Online(false);
+				Assert.Contains("popup: NoInternetPopup(Clone)", game.Run("click BuyWithGems", "wait 0.5", "look"));
+				Assert.Equal(150, game.Interface.GemScore);
+				game.Online(true);
+				game.Run("click CloseButton", "wait 1");
 				Assert.Contains("popup: FlagCongratsPopup(Clone)", game.Run("click BuyWithVideo", "wait 0.5", "look"));
 				Assert.Equal(1, game.Static("CachedDataManager", "Instance").LocalRunData.Count);
 				Assert.Equal(gems, game.Interface.GemScore);
@@ -530,6 +539,24 @@ namespace Game.Tests
 				game.Play(60);
 				game.Run("wait 3", "click FlagButton", "click BuyWithGems", "wait 61", "click Leaderboard", "wait 0.2");
 				Assert.Equal(new[] { "50", game.Interface.Score.ToString() }, Rows(game, "RunScore"));
+			}
+		}
+
+		[Fact]
+		public void GemsSavedWhileASyncIsOutAreSentAtTheNextSync()
+		{
+			using (GameSession game = new GameSession(DataDir("\"totalRuns\": 1", true)))
+			{
+				StringWriter log = game.Log();
+				game.Interface.GemScore = 200;
+				game.Run("wait 59");
+				while (!log.ToString().Contains("Starting Sync"))
+				{
+					game.Run("wait 0.05");
+				}
+				game.Interface.GemScore = 555;
+				game.Run("wait 61");
+				Assert.Contains("Currency\\u0022:555", File.ReadAllText(Path.Combine(game.DataDir, "server_records.json")));
 			}
 		}
 
