@@ -177,7 +177,6 @@ public class LocalDataManager {
 		}
 		
 		CachedDataManager.Instance.LocalRunData.RemoveRange(0, _sentRuns);
-		_sentRuns = 0;
 		SaveData(CachedDataManager.RUN_DATA_KEY, JsonMapper.ToJson(CachedDataManager.Instance.LocalRunData), false);
 		
 		SavedSyncedKeysToPrefs();
