@@ -180,7 +180,7 @@ public class DeadlyObstacle : MonoBehaviour
 
 	private void Awake()
 	{
-		_transform = base.transform;
+		_transform = transform;
 		_pAward = GetComponentInChildren<PointAwarder>();
 		_anim = GetComponent<tk2dSpriteAnimator>();
 		_spikes.value |= 1 << LayerMask.NameToLayer("Spikes");
@@ -210,16 +210,16 @@ public class DeadlyObstacle : MonoBehaviour
 		_spawnInfo = spawnInfo;
 		if (_sprite != null && spawnInfo.SpriteCollection != null)
 		{
-			string name = _sprite.CurrentSprite.name;
-			_sprite.SetSprite(spawnInfo.SpriteCollection, name);
+			string spriteName = _sprite.CurrentSprite.name;
+			_sprite.SetSprite(spawnInfo.SpriteCollection, spriteName);
 		}
 		if (_anim != null && spawnInfo.SpriteCollection != null)
 		{
 			_anim.Library = spawnInfo.Library;
 			if (_anim.GetComponent<Animation>() != null)
 			{
-				string name2 = _anim.CurrentClip.name;
-				_anim.Play(name2);
+				string clipName = _anim.CurrentClip.name;
+				_anim.Play(clipName);
 			}
 		}
 		if (spawnInfo.MoonIsOut)
@@ -278,8 +278,8 @@ public class DeadlyObstacle : MonoBehaviour
 		_sprite.color = Color.white;
 		_overlay.SetActive(true);
 		_overlay.GetComponent<tk2dSprite>().SetSprite(_sprite.Collection, "Night/Overlay");
-		Vector3 localPosition = base.transform.localPosition;
-		base.transform.localPosition = new Vector3(localPosition.x, localPosition.y, -0.1f);
+		Vector3 localPosition = transform.localPosition;
+		transform.localPosition = new Vector3(localPosition.x, localPosition.y, -0.1f);
 		StartCoroutine(OffsetAndPlayIdleAnimation(Random.value, idleAnimation));
 	}
 
@@ -370,17 +370,17 @@ public class DeadlyObstacle : MonoBehaviour
 	{
 		float x = _transform.position.x;
 		Vector2 origin = new Vector2(_transform.position.x + direction.x * 0.5f, _transform.position.y + 0.1f);
-		RaycastHit2D raycastHit2D = Physics2D.Raycast(origin, direction, 2f, _spikes.value);
-		float num = Mathf.Abs(raycastHit2D.point.x - x);
-		if (num > 1.01f)
+		RaycastHit2D hit = Physics2D.Raycast(origin, direction, 2f, _spikes.value);
+		float distance = Mathf.Abs(hit.point.x - x);
+		if (distance > 1.01f)
 		{
 			return null;
 		}
-		if (raycastHit2D.transform == null || raycastHit2D.transform.gameObject == null)
+		if (hit.transform == null || hit.transform.gameObject == null)
 		{
 			return null;
 		}
-		return raycastHit2D.transform.gameObject.GetComponent<DeadlyObstacle>();
+		return hit.transform.gameObject.GetComponent<DeadlyObstacle>();
 	}
 
 	private IEnumerator OffsetAndPlayIdleAnimation(float offset, string animation)
@@ -395,8 +395,8 @@ public class DeadlyObstacle : MonoBehaviour
 		{
 			return;
 		}
-		Player component;
-		if (!(component = other.GetComponent<Player>()))
+		Player player = other.GetComponent<Player>();
+		if (player == null)
 		{
 			return;
 		}
@@ -404,13 +404,13 @@ public class DeadlyObstacle : MonoBehaviour
 		{
 			GetComponent<Collider2D>().enabled = false;
 		}
-		if (component.CurrentPlayerState == Enums.PlayerState.Running)
+		if (player.CurrentPlayerState == Enums.PlayerState.Running)
 		{
-			if (component.JumpUpInvulnerable() && ObstacleDeathType != DeathType.KillCeiling && ObstacleDeathType != DeathType.KillNightCeiling && ObstacleDeathType != DeathType.Missile)
+			if (player.JumpUpInvulnerable() && ObstacleDeathType != DeathType.KillCeiling && ObstacleDeathType != DeathType.KillNightCeiling && ObstacleDeathType != DeathType.Missile)
 			{
 				return;
 			}
-			if (component.Type == PlayerType.Local)
+			if (player.Type == PlayerType.Local)
 			{
 				_pointCollider.GetComponent<Collider2D>().enabled = false;
 			}
@@ -418,14 +418,14 @@ public class DeadlyObstacle : MonoBehaviour
 			{
 				_killedGhost = other.GetComponent<GhostPlayer>();
 			}
-			if (component.OnHitObstacle != null)
+			if (player.OnHitObstacle != null)
 			{
-				component.OnHitObstacle(this);
+				player.OnHitObstacle(this);
 			}
 		}
-		else if (component.CurrentPlayerState == Enums.PlayerState.Dead)
+		else if (player.CurrentPlayerState == Enums.PlayerState.Dead)
 		{
-			HandlePlayerFallingBackOnObstacle(component);
+			HandlePlayerFallingBackOnObstacle(player);
 		}
 	}
 
@@ -443,17 +443,17 @@ public class DeadlyObstacle : MonoBehaviour
 
 	public GameObject DetachHead()
 	{
-		GameObject gameObject = (GameObject)Object.Instantiate(_doubleRightTrash, base.transform.position, Quaternion.identity);
+		GameObject head = (GameObject)Instantiate(_doubleRightTrash, transform.position, Quaternion.identity);
 		switch (Night)
 		{
 		case NightType.Single:
-			gameObject.GetComponent<tk2dSprite>().SetSprite(_spawnInfo.SpriteCollection, "Night/Spike/Trash");
+			head.GetComponent<tk2dSprite>().SetSprite(_spawnInfo.SpriteCollection, "Night/Spike/Trash");
 			break;
 		case NightType.DoubleRight:
-			gameObject.GetComponent<tk2dSprite>().SetSprite(_spawnInfo.SpriteCollection, "Night/DoubleRight/Trash");
+			head.GetComponent<tk2dSprite>().SetSprite(_spawnInfo.SpriteCollection, "Night/DoubleRight/Trash");
 			break;
 		}
-		return gameObject;
+		return head;
 	}
 
 	public void KillObstacle(Player player, bool chopHeadOff = true)
@@ -472,19 +472,15 @@ public class DeadlyObstacle : MonoBehaviour
 			_anim.Play("Explode");
 			return;
 		}
-		Rigidbody2D component;
 		if (Night == NightType.None)
 		{
-			component = base.gameObject.AddComponent<Rigidbody2D>();
-			Pop(component);
+			Pop(gameObject.AddComponent<Rigidbody2D>());
 		}
 		else
 		{
 			if (chopHeadOff)
 			{
-				GameObject gameObject = DetachHead();
-				component = gameObject.GetComponent<Rigidbody2D>();
-				Pop(component);
+				Pop(DetachHead().GetComponent<Rigidbody2D>());
 			}
 			switch (Night)
 			{
@@ -520,7 +516,7 @@ public class DeadlyObstacle : MonoBehaviour
 	private void Pop(Rigidbody2D body)
 	{
 		body.gravityScale = 5f;
-		body.AddForceAtPosition(new Vector2(Random.Range(0f - minXForce, 0f - maxXForce), Random.Range(minYForce, maxYForce)), new Vector2(base.transform.position.x + 0.7f, base.transform.position.y));
+		body.AddForceAtPosition(new Vector2(Random.Range(-minXForce, -maxXForce), Random.Range(minYForce, maxYForce)), new Vector2(transform.position.x + 0.7f, transform.position.y));
 	}
 
 	private void DetermineCauseOfDeath(LocalPlayer player)
@@ -528,16 +524,16 @@ public class DeadlyObstacle : MonoBehaviour
 		if (!player.IsDead)
 		{
 			string causeOfDeath = _deathDict[_deathType];
-			string text = base.transform.root.name;
-			string text2 = base.name;
-			if (text != "_StartPlatform")
+			string rootName = transform.root.name;
+			string obstacleName = name;
+			if (rootName != "_StartPlatform")
 			{
-				text = text.Remove(text.Length - 7);
-				text2 = text2.Remove(text2.Length - 7);
+				rootName = rootName.Remove(rootName.Length - 7);
+				obstacleName = obstacleName.Remove(obstacleName.Length - 7);
 			}
-			text2 += _transform.localPosition.x;
-			Player.DeathComponent[0] = text;
-			Player.DeathComponent[1] = text2;
+			obstacleName += _transform.localPosition.x;
+			Player.DeathComponent[0] = rootName;
+			Player.DeathComponent[1] = obstacleName;
 			Player.CauseOfDeath = causeOfDeath;
 		}
 	}

@@ -8,21 +8,21 @@ public class FirstSpike : DeadlyObstacle
 		{
 			return;
 		}
-		LocalPlayer component;
-		if ((bool)(component = other.GetComponent<LocalPlayer>()))
+		LocalPlayer player = other.GetComponent<LocalPlayer>();
+		if (player != null)
 		{
-			switch (component.CurrentPlayerState)
+			switch (player.CurrentPlayerState)
 			{
 			case Enums.PlayerState.Running:
-				switch (component.CurrentPowerUp)
+				switch (player.CurrentPowerUp)
 				{
 				case Enums.PowerUpType.Bear:
 					GetComponent<Collider2D>().enabled = false;
-					component.OnHitObstacle(this);
+					player.OnHitObstacle(this);
 					break;
 				case Enums.PowerUpType.None:
-					DetermineCauseOfDeath(component);
-					component.OnHitObstacle(this);
+					DetermineCauseOfDeath(player);
+					player.OnHitObstacle(this);
 					SocialMediaManager.Instance.UnlockAchievement(Achievement.YoureGoingToGoFarKid);
 					break;
 				}
@@ -35,11 +35,9 @@ public class FirstSpike : DeadlyObstacle
 	{
 		if (!player.IsDead)
 		{
-			string causeOfDeath = "spike_floor";
-			string name = base.transform.root.name;
-			Player.DeathComponent[0] = name;
-			Player.DeathComponent[1] = base.name;
-			Player.CauseOfDeath = causeOfDeath;
+			Player.DeathComponent[0] = transform.root.name;
+			Player.DeathComponent[1] = name;
+			Player.CauseOfDeath = "spike_floor";
 		}
 	}
 }

@@ -51,19 +51,17 @@ public class GemCollect : MonoBehaviour
 
     private void Init()
     {
-        int num = RandomGenerator.Instance.RangeInt(0, _gemColors.Length);
-        string text = _gemColors[num];
-        GetComponent<tk2dSprite>().SetSprite(text);
-        GemEffect[] collectEffects = _collectEffects;
-        foreach (GemEffect gemEffect in collectEffects)
+        string gemColor = _gemColors[RandomGenerator.Instance.RangeInt(0, _gemColors.Length)];
+        GetComponent<tk2dSprite>().SetSprite(gemColor);
+        foreach (GemEffect gemEffect in _collectEffects)
         {
-            gemEffect.SetGemColor(text, base.gameObject);
+            gemEffect.SetGemColor(gemColor, gameObject);
         }
     }
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        if ((bool)other.GetComponent<LocalPlayer>() && !_triggered)
+        if (other.GetComponent<LocalPlayer>() != null && !_triggered)
         {
             _triggered = true;
             CollectGem(other);
@@ -82,7 +80,7 @@ public class GemCollect : MonoBehaviour
 
     private void CalculateGemAward()
     {
-        _gemAward = ((UnlockManager.Instance.CurrentPlayerSkin == Enums.PlayerSkinType.Richy) ? 2 : 1);
+        _gemAward = UnlockManager.Instance.CurrentPlayerSkin == Enums.PlayerSkinType.Richy ? 2 : 1;
     }
 
     private void AwardGems()
@@ -103,8 +101,7 @@ public class GemCollect : MonoBehaviour
     private void ShowGemCollected()
     {
         _sparkleEffect.GetComponent<Renderer>().enabled = false;
-        GemEffect[] collectEffects = _collectEffects;
-        foreach (GemEffect gemEffect in collectEffects)
+        foreach (GemEffect gemEffect in _collectEffects)
         {
             StartCoroutine(gemEffect.Explode());
         }

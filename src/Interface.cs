@@ -134,11 +134,11 @@ public class Interface : MonoBehaviour
     {
         get
         {
-            var num = -1f;
+            var majorVersion = -1f;
             var value = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
-            float.TryParse(value.Split('.')[0], out num);
+            float.TryParse(value.Split('.')[0], out majorVersion);
 
-            return num;
+            return majorVersion;
         }
     }
 

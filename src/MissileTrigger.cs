@@ -16,7 +16,7 @@ public class MissileTrigger : MonoBehaviour
 		{
 			_triggered = true;
 			_rigidBody.AddForce(_force);
-			Interface.Instance.ShowWarning(base.transform.position.y);
+			Interface.Instance.ShowWarning(transform.position.y);
 		}
 	}
 }

@@ -8,9 +8,8 @@ public class PlatformBlocks : MonoBehaviour
 
 	public void SetupSkin(LevelSpawnInfo spawnInfo)
 	{
-		string text = ((!spawnInfo.MoonIsOut) ? "Day" : "Night");
-		string spriteName;
-		spriteName = text + "/Ground";
+		string timeOfDay = spawnInfo.MoonIsOut ? "Night" : "Day";
+		string spriteName = timeOfDay + "/Ground";
 		GetComponent<tk2dTiledSprite>().SetSprite(spriteName);
 		if (spawnInfo.SpriteCollection != null)
 		{
@@ -20,9 +19,9 @@ public class PlatformBlocks : MonoBehaviour
 
 	private void OnBecameVisible()
 	{
-		if (_addQueue && Interface.Instance.BlocksOnScreen != null && !Interface.Instance.BlocksOnScreen.Contains(base.gameObject))
+		if (_addQueue && Interface.Instance.BlocksOnScreen != null && !Interface.Instance.BlocksOnScreen.Contains(gameObject))
 		{
-			Interface.Instance.AddBlock(base.gameObject);
+			Interface.Instance.AddBlock(gameObject);
 		}
 	}
 
@@ -30,7 +29,7 @@ public class PlatformBlocks : MonoBehaviour
 	{
 		if (_addQueue && Interface.Instance.BlocksOnScreen != null)
 		{
-			Interface.Instance.BlocksOnScreen.Remove(base.gameObject);
+			Interface.Instance.BlocksOnScreen.Remove(gameObject);
 		}
 	}
 
@@ -38,7 +37,7 @@ public class PlatformBlocks : MonoBehaviour
 	{
 		if (_addQueue && Interface.Instance.BlocksOnScreen != null)
 		{
-			Interface.Instance.BlocksOnScreen.Remove(base.gameObject);
+			Interface.Instance.BlocksOnScreen.Remove(gameObject);
 		}
 	}
 }

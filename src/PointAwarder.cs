@@ -46,12 +46,13 @@ public class PointAwarder : MonoBehaviour
 		if (!IsSpent)
 		{
 			_origColor = _spikeSprite.color;
-			CurrentPosition = base.transform.position;
-			if ((bool)(_obstacle = base.transform.parent.GetComponent<DeadlyObstacle>()))
+			CurrentPosition = transform.position;
+			_obstacle = transform.parent.GetComponent<DeadlyObstacle>();
+			if (_obstacle != null)
 			{
 				LocalPlayer localPlayer = other.gameObject.GetComponent<LocalPlayer>();
 				PointComboLevel pointComboLevel = null;
-				if ((bool)localPlayer && CanCollectPoint() && (pointComboLevel = localPlayer.AwardPoint()) != null)
+				if (localPlayer != null && CanCollectPoint() && (pointComboLevel = localPlayer.AwardPoint()) != null)
 				{
 					if (EventManager.OnJumpOverSpike != null)
 					{
@@ -66,7 +67,7 @@ public class PointAwarder : MonoBehaviour
 							{
 								localPlayer.AwardPoint();
 							}
-							_spikeSprite.color = new Color32(175, 175, 175, byte.MaxValue);
+							_spikeSprite.color = new Color32(175, 175, 175, 255);
 						}
 						else
 						{
@@ -128,13 +129,11 @@ public class PointAwarder : MonoBehaviour
 
 	private JumpOverOptions SelectJumpOverOptions(Enums.LevelSkinType level)
 	{
-		JumpOverOptions[] array = _jumpOverOptions;
-		foreach (JumpOverOptions jumpOverOptions in array)
+		foreach (JumpOverOptions jumpOverOptions in _jumpOverOptions)
 		{
 			if (jumpOverOptions.Levels != null && jumpOverOptions.Levels.Length > 0)
 			{
-				Enums.LevelSkinType[] levels = jumpOverOptions.Levels;
-				foreach (Enums.LevelSkinType levelSkinType in levels)
+				foreach (Enums.LevelSkinType levelSkinType in jumpOverOptions.Levels)
 				{
 					if (levelSkinType == level)
 					{

@@ -160,9 +160,9 @@ public class TryAgain : MonoBehaviour
 		{
 			for(int i = (range - toCheck % range) % range; i < range; i++)
 			{
-				int num = (toCheck + i) % range;
+				int remainder = (toCheck + i) % range;
 				
-				if(num == 0)
+				if(remainder == 0)
 					return ((toCheck + i > 0) ?						// change logic for negative vs positive ranges
 				        "_range_" + (toCheck + i - range).ToString() + "-" + (toCheck + i).ToString() :
 				        "_range_" + (toCheck + i).ToString() + "-" + (toCheck + i + range).ToString());
