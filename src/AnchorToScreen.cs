@@ -99,7 +99,7 @@ public class AnchorToScreen : MonoBehaviour
 
     private void GetScreenInUnits()
     {
-        float left = _camera.ViewportToWorldPoint(Vector3.one).x - _camera.ViewportToWorldPoint(Vector3.zero).x;
-        _widthUnitConversion = left / 23.0714f; // Greater then one increases scale
+        float screenWidthUnits = _camera.ViewportToWorldPoint(Vector3.one).x - _camera.ViewportToWorldPoint(Vector3.zero).x;
+        _widthUnitConversion = screenWidthUnits / 23.0714f; // Greater then one increases scale
     }
 }

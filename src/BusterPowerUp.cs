@@ -79,12 +79,12 @@ public class BusterPowerUp : PowerUp {
 		int[] xForceMax = new int[] {-750, 1500};
 		int yForceMax = 1500;
 		int yForceMin = 750;
-		foreach(GameObject items in _itemsInBuster) {
-			if (items != null) {
-				items.GetComponent<Renderer>().enabled = true;
-				items.GetComponent<Collider2D>().enabled = false;
-				items.transform.parent = null;
-				Rigidbody2D newRigidbody = items.AddComponent<Rigidbody2D>();
+		foreach(GameObject item in _itemsInBuster) {
+			if (item != null) {
+				item.GetComponent<Renderer>().enabled = true;
+				item.GetComponent<Collider2D>().enabled = false;
+				item.transform.parent = null;
+				Rigidbody2D newRigidbody = item.AddComponent<Rigidbody2D>();
 				if (newRigidbody != null) {
 					newRigidbody.gravityScale = 6f;
 					newRigidbody.fixedAngle = false;

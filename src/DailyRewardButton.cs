@@ -88,11 +88,11 @@ public class DailyRewardButton : UIButtonBase
 		/* Create a big reward to pop up */
 		GameObject bigReward = Instantiate(transform.GetChild(0).gameObject) as GameObject;
 		Transform bigTrans = bigReward.transform;
-		Transform _anchorTrans = _anchoredParent.transform;
-		bigTrans.parent = _anchorTrans;
+		Transform anchorTrans = _anchoredParent.transform;
+		bigTrans.parent = anchorTrans;
 		bigTrans.localPosition = _bigRewardLocalPlacement;
 		bigTrans.localScale *= _bigRewardScaleAmount;
-		bigTrans.localScale *= _anchorTrans.localScale.x;
+		bigTrans.localScale *= anchorTrans.localScale.x;
 		
 		/* Pop up the reward text */
 		_rewardText.GetComponent<tk2dTextMesh>().text = "x " + (_myRewards.Gems > 0 ? _myRewards.Gems.ToString() : _myRewards.Powerup.ToString());
@@ -100,15 +100,15 @@ public class DailyRewardButton : UIButtonBase
 		
 		/* Pop up the sparkle behind the big reward */
 		GameObject sparkleClone = Instantiate(_sparkle) as GameObject;
-		sparkleClone.transform.parent = _anchorTrans;
+		sparkleClone.transform.parent = anchorTrans;
 		sparkleClone.transform.localPosition = new Vector3(0, 1.1f, -0.3f);
-		sparkleClone.transform.localScale *= _anchorTrans.localScale.x;
+		sparkleClone.transform.localScale *= anchorTrans.localScale.x;
 		
 		/* Pop up the check mark over the current day */
 		GameObject checkClone = Instantiate(_checkMark) as GameObject;
 		checkClone.transform.parent = transform;
 		checkClone.transform.localPosition = _checkMarkLocalPlacement;
-		checkClone.transform.localScale *= _anchorTrans.localScale.x;
+		checkClone.transform.localScale *= anchorTrans.localScale.x;
 		
 		/* Add to the player's attributes */
 		Interface.Instance.GemScore += _myRewards.Gems;

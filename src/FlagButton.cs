@@ -15,8 +15,8 @@ public class FlagButton : MonoBehaviour
 			{
 				if(SkyVuParse.UserManager.IsLoggedIn)
 				{
-					GameObject _flagRecordPopup = Instantiate(_popupPrefab) as GameObject;
-					UIFlagRecordPopup script = _flagRecordPopup.GetComponent<UIFlagRecordPopup>();
+					GameObject flagRecordPopup = Instantiate(_popupPrefab) as GameObject;
+					UIFlagRecordPopup script = flagRecordPopup.GetComponent<UIFlagRecordPopup>();
 					script.OnSuccessfulPost += DisablePosting;
 				}
 			}

@@ -28,8 +28,8 @@ public class GameRunData
 	
 	public float DeathPosition;
 	
-	public void AddJump(float time)
+	public void AddJump(float position)
     {
-        Jumps.Add(time);
+        Jumps.Add(position);
 	}
 }

@@ -38,16 +38,16 @@ public class PowerUp : MonoBehaviour {
 	}
 
 	public virtual void PerformJump() {
-		Movement _currentMovement = _player.CurrentMovement;
+		Movement currentMovement = _player.CurrentMovement;
 		Rigidbody2D rigidbody = _components.rigidbody;
 
-		if(_currentMovement.Grounded) {
-			if(!_currentMovement.Jumping && (Time.time - _currentMovement.JumpTime < 0.1f)) {
-				_currentMovement.Grounded = false;
-				_currentMovement.Jumping = true;
+		if(currentMovement.Grounded) {
+			if(!currentMovement.Jumping && (Time.time - currentMovement.JumpTime < 0.1f)) {
+				currentMovement.Grounded = false;
+				currentMovement.Jumping = true;
 
 				Vector2 velocity = rigidbody.velocity;
-				velocity.y = _currentMovement.JumpSpeed;
+				velocity.y = currentMovement.JumpSpeed;
 				rigidbody.velocity = velocity;
 
 				GetComponent<AudioSource>().Play();
@@ -58,7 +58,7 @@ public class PowerUp : MonoBehaviour {
 
 			}
 		} else {
-			_currentMovement.Jumping = false;
+			currentMovement.Jumping = false;
 		}
 
 	}

@@ -29,12 +29,8 @@ public class ReplayRecorder : MonoBehaviour {
 		EventManager.OnLocalPlayerDeath -= SaveRunData;
 	}
 
-	/// <summary>
-	/// Although the parameter is named positionY, the value goes unchanged into the run's jump
-	/// list.
-	/// </summary>
-	public void AddJump(float positionY) {
-		_runData.AddJump(positionY);
+	public void AddJump(float position) {
+		_runData.AddJump(position);
 	}
 
 	public void AddPowerUpPress(float position) {

@@ -279,7 +279,7 @@ public class SoundManager : MonoBehaviour
 		return sounds;
 	}
 
-	private void GetPlayerSpecificSound(Enums.PlayerSkinType type, PlayerSpecificSound[] playerSpecificSounds)
+	private void PlaySoundsForSkin(Enums.PlayerSkinType type, PlayerSpecificSound[] playerSpecificSounds)
 	{
 		foreach (var playerSound in playerSpecificSounds)
 		{
@@ -318,7 +318,7 @@ public class SoundManager : MonoBehaviour
 	//play the closecall sound for the player skin
 	private void PlayCloseCall()
 	{
-		GetPlayerSpecificSound(UnlockManager.Instance.CurrentPlayerSkin, _closeCallSounds);
+		PlaySoundsForSkin(UnlockManager.Instance.CurrentPlayerSkin, _closeCallSounds);
 	}
 
 	//set the active level for death/powerup/etc sounds
@@ -330,7 +330,7 @@ public class SoundManager : MonoBehaviour
 	//play the on fire sound for the player skin
 	private void PlayOnFire()
 	{
-		GetPlayerSpecificSound(UnlockManager.Instance.CurrentPlayerSkin, _onFireSounds);
+		PlaySoundsForSkin(UnlockManager.Instance.CurrentPlayerSkin, _onFireSounds);
 	}
 
 	//play the level specific sound when the player passes a spike

@@ -143,13 +143,13 @@ public class UIElementAnchor : MonoBehaviour
 
     private void GetScreenInUnits()
     {
-        float left = _mainCam.ViewportToWorldPoint(Vector3.one).x - _mainCam.ViewportToWorldPoint(Vector3.zero).x;
+        float screenWidthUnits = _mainCam.ViewportToWorldPoint(Vector3.one).x - _mainCam.ViewportToWorldPoint(Vector3.zero).x;
 
-        _widthUnitConversion = left / BASE_SCREEN_WIDTH_UNITS; // Greater then one increases scale
+        _widthUnitConversion = screenWidthUnits / BASE_SCREEN_WIDTH_UNITS; // Greater then one increases scale
 
 
-        float right = _mainCam.ViewportToWorldPoint(Vector3.one).y - _mainCam.ViewportToWorldPoint(Vector3.zero).y;
+        float screenHeightUnits = _mainCam.ViewportToWorldPoint(Vector3.one).y - _mainCam.ViewportToWorldPoint(Vector3.zero).y;
 
-        _heightUnitConversion = right / BASE_SCREEN_HEIGHT_UNITS;
+        _heightUnitConversion = screenHeightUnits / BASE_SCREEN_HEIGHT_UNITS;
     }
 }

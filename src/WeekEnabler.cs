@@ -121,10 +121,10 @@ public class WeekEnabler : MonoBehaviour
 		// Pop up the reward for the day
 		StartCoroutine(GetDailyReward());
 		// Give the days of the week that have already been played a check mark
-		int dayInWeek = _daysPerWeek * _weekNum;
-		for(int i = (day - dayInWeek), j = 0; j < i; j++)
+		int weekStartDay = _daysPerWeek * _weekNum;
+		for(int i = (day - weekStartDay), j = 0; j < i; j++)
 		{
-			GameObject checkMark = _days[j + dayInWeek].transform.GetChild(0).gameObject;
+			GameObject checkMark = _days[j + weekStartDay].transform.GetChild(0).gameObject;
 			checkMark.SetActive(true);
 		}
 	}
