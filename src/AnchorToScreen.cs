@@ -100,6 +100,6 @@ public class AnchorToScreen : MonoBehaviour
     private void GetScreenInUnits()
     {
         float screenWidthUnits = _camera.ViewportToWorldPoint(Vector3.one).x - _camera.ViewportToWorldPoint(Vector3.zero).x;
-        _widthUnitConversion = screenWidthUnits / 23.0714f; // Greater then one increases scale
+        _widthUnitConversion = screenWidthUnits / UIElementAnchor.BASE_SCREEN_WIDTH_UNITS; // Greater then one increases scale
     }
 }

@@ -33,7 +33,7 @@ public class FreeGems : MonoBehaviour
 	
 	private IEnumerator AdTimeout()
 	{
-		yield return new WaitForSeconds(8f);
+		yield return new WaitForSeconds(Interface.AD_TIMEOUT);
 		SkyVuAdManager.Instance.PlayingAd = false;
 		SocialMediaManager.Instance.OtherAppFocus = false;
 	}

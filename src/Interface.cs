@@ -568,7 +568,7 @@ public class Interface : MonoBehaviour
     {
         get
         {
-            return NumOfResumes >= 3;
+            return NumOfResumes >= _resumesTillAds;
         }
     }
 

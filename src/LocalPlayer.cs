@@ -191,7 +191,7 @@ public class LocalPlayer : Player
 		{
 			// Tap buffering: a tap at 2.00 s still jumps if the goat is grounded on a fixed step
 			// before 2.10 s, for example at 2.06 s, but not at 2.15 s.
-			if (!_movement.Jumping && ((Time.time - _movement.JumpTime) < 0.1F))
+			if (!_movement.Jumping && ((Time.time - _movement.JumpTime) < Movement.JUMPBUFFERINSECS))
 			{
 				//recording a jump will only apply to recording, not the time trial
 				if(ReplayManager.Instance != null && ReplayManager.Instance.Mode == ReplayMode.Record)

@@ -42,7 +42,7 @@ public class PowerUp : MonoBehaviour {
 		Rigidbody2D rigidbody = _components.rigidbody;
 
 		if(currentMovement.Grounded) {
-			if(!currentMovement.Jumping && (Time.time - currentMovement.JumpTime < 0.1f)) {
+			if(!currentMovement.Jumping && (Time.time - currentMovement.JumpTime < Movement.JUMPBUFFERINSECS)) {
 				currentMovement.Grounded = false;
 				currentMovement.Jumping = true;
 
