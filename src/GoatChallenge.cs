@@ -24,8 +24,8 @@ public class GoatChallenge
 		try
 		{
 			goatChallenge = LitJson.JsonMapper.ToObject<GoatChallenge>(challenge.Data);
-			goatChallenge.CreatedAt = ((ParseObject)challenge).CreatedAt.Value;
-			goatChallenge.ID = ((ParseObject)challenge).ObjectId;
+			goatChallenge.CreatedAt = challenge.CreatedAt.Value;
+			goatChallenge.ID = challenge.ObjectId;
 		}
 		catch(Exception e)
 		{

@@ -964,7 +964,7 @@ public class Interface : MonoBehaviour
             _highScoreText.text = score.ToString();
 
             _beatHighScoreCounter++;
-            SocialMediaManager.Instance.IncrementAchievement(Achievement.ToInfinityAndTheLawn, 1, 100 * ((float)_beatHighScoreCounter / 10f));
+            SocialMediaManager.Instance.IncrementAchievement(Achievement.ToInfinityAndTheLawn, 1, 100 * (_beatHighScoreCounter / 10f));
             if (_beatHighScoreCounter >= 10)
             {
                 SocialMediaManager.Instance.UnlockAchievement(Achievement.ToInfinityAndTheLawn, true, false);

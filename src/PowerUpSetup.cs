@@ -21,7 +21,7 @@ public class PowerUpSetup {
 	public GameObject OnEquipEffect;
 
 	public void Init(Player player, Transform powerUp, Transform goat, ref GameObject currentPowerUp, tk2dSpriteAnimation animationLibrary) {
-		powerUp.GetComponent<Renderer>().enabled = !(Type == Enums.PowerUpType.None);
+		powerUp.GetComponent<Renderer>().enabled = Type != Enums.PowerUpType.None;
 
 		if(Interface.Instance.CurrentGameState == Enums.GameState.Dead || Interface.Instance.CurrentGameState == Enums.GameState.ShoppingTutorial) { // don't destroy if our movement restarts due to continue
 			if(currentPowerUp != null) {

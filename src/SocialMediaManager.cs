@@ -140,7 +140,7 @@ public class SocialMediaManager : MonoBehaviour {
 	/// </summary>
 	private int _highestAchievementScore {
 		get { return PlayerPrefs.GetInt(_googleUserID + "HighestAchievementScore", -1); }
-		set { PlayerPrefs.SetInt(_googleUserID + "HighestAchievementScore", (int)value); }
+		set { PlayerPrefs.SetInt(_googleUserID + "HighestAchievementScore", value); }
 	}
 
 	/// <summary>
@@ -149,7 +149,7 @@ public class SocialMediaManager : MonoBehaviour {
 	/// </summary>
 	private int _uploadedFirstScore {
 		get { return PlayerPrefs.GetInt(_googleUserID + "uploadedFirstScore", 0); }
-		set { PlayerPrefs.SetInt(_googleUserID + "uploadedFirstScore", (int)value); }
+		set { PlayerPrefs.SetInt(_googleUserID + "uploadedFirstScore", value); }
 	}
 
 	public static SocialMediaManager Instance {
@@ -417,17 +417,15 @@ public class SocialMediaManager : MonoBehaviour {
 	/// the image path.
 	/// </summary>
 	public IEnumerator TWTPostPicture() {
-		string tweet;
-		string screenshotPath;
-		int extraChars;
 		UpsightManager.CustomEvent("Begin", "Social_Media", null, "Twitter", "Share");
 		FlurryCombo.Instance.LogEvent("share_Twitter_begin");
 		StartOtherAppFocus();
 		yield return StartCoroutine(TakeScreenshot());
-		screenshotPath = ScreenShotName();
+		string screenshotPath = ScreenShotName();
 		// The screenshot always goes to the same file, so each share overwrites the previous
 		// image.
 		File.WriteAllBytes(screenshotPath, tex.EncodeToPNG());
+		string tweet;
 		// Challenge replays get a message without a score; normal runs get a begin/end pair around
 		// the current score.
 		if(ReplayManager.Instance.Mode == ReplayMode.Play) {
@@ -460,7 +458,7 @@ public class SocialMediaManager : MonoBehaviour {
 			// Counts how far the text, plus one space and the landing page, goes over the limit
 			// left after the picture; for a 100-character message and a 20-character landing page,
 			// 100 + 20 + 1 - 114 = 7.
-			extraChars = tweet.Length + _landingPage.Length + 1 - _maxCharactersWithPic;
+			int extraChars = tweet.Length + _landingPage.Length + 1 - _maxCharactersWithPic;
 			if(extraChars > 0) {
 				StringBuilder newTweet = new StringBuilder(tweet);
 				// Removes extraChars characters that end just before the last character; in the

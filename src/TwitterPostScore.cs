@@ -94,10 +94,8 @@ public class TwitterPostScore : MonoBehaviour
 
     private void ScaleKeyframesToScreenSize(ref AnimationCurve curve, float conversion, float startingPosition, float endingPosition = -1000)
     {
-		Keyframe[] keys = new Keyframe[curve.keys.Length];
-		
 		//ConvertKeys
-		keys = curve.keys;
+		Keyframe[] keys = curve.keys;
 		
 		//Scale starting position
 		keys[0].value = startingPosition;

@@ -44,9 +44,8 @@ public class UIFlagRecordPopup : MonoBehaviour
 
         if (Interface.Instance.Score < Interface.Instance.MinimumScoreToPost)
         {
-            string s = Language.Get(Enums.TextKeys.FLAG_POPUP_ERROR_SCORE.ToString());
             _statusMessage.enabled = true;
-            _statusMessage.text = s;
+            _statusMessage.text = Language.Get(Enums.TextKeys.FLAG_POPUP_ERROR_SCORE.ToString());
             _buyWithGems.SetActive(false);
             _buyWithVideo.SetActive(false);
         }

@@ -188,10 +188,7 @@ public class UpsightManager : MonoBehaviour
 
     static bool IsLoggedInUpsight()
     {
-        bool valid = false;
-        valid = UpsightManager._instance != null;
-
-        return valid;
+        return _instance != null;
     }
 
 
