@@ -1044,7 +1044,7 @@ public class Interface : MonoBehaviour
         UpsightManager.SendContentRequest("run_end");
 
         //show ads after every few runs and don't hide the replay or begin buttons
-        if (!CompletedIAP && CanShowAds && NetworkReachable && SkyVuAdManager.Instance.NavtiveXInitialized)
+        if (!CompletedIAP && CanShowAds && NetworkReachable && SkyVuAdManager.Instance.NativeXInitialized)
         {
             if (!MaxDailyVideoAdsShown && _numOfRunsWithoutVideoAd >= _videoAdRunNumber)
             {
